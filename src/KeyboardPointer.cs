@@ -23,9 +23,9 @@ public class KeyboardPointer : MonoBehaviour
 	// Use this for initialization
 	public virtual void Start () 
     {
-        // Pointers are only for mobile devices. Destroy takes effect at the end of the frame, so
-        // the starting highlight below is still applied first.
-        if (GameManager.Instance.IsMobileDevice() == false)
+        // Pointers are only for keyboards, so they go away on mobile devices. Destroy takes effect
+        // at the end of the frame, so the starting highlight below is still applied first.
+        if (GameManager.Instance.IsMobileDevice())
         {
             Destroy(this);
         }

@@ -127,7 +127,7 @@ public class WorldWrapper : MonoBehaviour {
 
 				// Wrapped objects are ungrounded so they do not keep their old ground contact
 				// after the jump.
-				SendMessageHelper.SendMessage(rigid.gameObject, "Unground", null, false);
+				SendMessageHelper.SendMessage(rigid.gameObject, "Unground", false);
 
 				// kill player upon world wrapping
 				PlayerController playerController = rigid.gameObject.GetComponent<PlayerController>();

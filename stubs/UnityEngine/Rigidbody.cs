@@ -1,0 +1,18 @@
+// Stand-in for the engine's Rigidbody: a velocity the stand-in physics step applies (no engine gravity).
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public bool isKinematic;
+		public bool useGravity = true;
+		public float mass = 1f;
+		public float drag;
+
+		public Vector3 position
+		{
+			get { return transform.position; }
+			set { transform.position = value; }
+		}
+	}
+}
