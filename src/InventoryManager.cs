@@ -48,6 +48,6 @@ public class InventoryManager : MonoBehaviour
 
 	private Item FindItem(ItemType type, string id)
 	{
-		return items.Find(item => item != null && item.itemType == type && item.itemID == id);
+		return items.Find(item => item.itemType == type && item.itemID == id);
 	}
 }

@@ -192,6 +192,9 @@ namespace UnityEngine
 				body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		}
 
+		/// <summary>
+		/// Enabled, on a live object whose own flag is on (the old engine's `active`).
+		/// </summary>
 		static bool Live(Collider c)
 		{
 			return c != null && c.enabled && c.gameObject.active;
