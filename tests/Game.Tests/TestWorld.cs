@@ -92,7 +92,7 @@ public abstract class TestWorld : IDisposable
 			GameObject count = Make("RotationCountDown", new Vector3(-4f, 3f, 1000f), hud);
 			Make("Text", count.transform.position, count.transform).AddComponent<TextMesh>();
 			GameObject apple = Make("Apple", count.transform.position, count.transform);
-			apple.AddComponent<MeshRenderer>();
+			apple.AddComponent<MeshRenderer>().material = new Material((Shader)null);
 			count.AddComponent<RotationCountDown>().apple = apple.transform;
 			AddGround(new Vector3(playerAt.x, playerAt.y - 3f, 0f), new Vector3(20f, 1f, 4f));
 			MakePlayer(playerAt);
