@@ -59,7 +59,6 @@ public static class Program
 			managers.AddComponent<EventSystem>();
 			managers.AddComponent<SoundManager>();
 			managers.AddComponent<VFXEventManager>();
-			managers.AddComponent<Localization>();
 			screen.m_gameManagerPrefab = managers;
 
 			GameObject music = Host.CreatePrefab("Music");

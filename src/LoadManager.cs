@@ -107,7 +107,7 @@ public class LoadManager : MonoBehaviour
 			foreach(GameObject obj in m_overlayObjects)
 			{
 				if(obj != null)
-					;
+					Destroy(obj);
 			}
 			m_overlayObjects.Clear();
 

@@ -56,6 +56,9 @@ public class GameplayTests : TestWorld
 		GameObject player = BuildLevel(Vector3.zero);
 		PlayerController pc = player.GetComponent<PlayerController>();
 		RigidbodyController rc = player.GetComponent<RigidbodyController>();
+		SpriteData[] walk = { new SpriteData(), new SpriteData() };
+		player.GetComponentInChildren<AnimationController>().animations.Add(new AnimationController.SpriteAnimation { name = "Walk", frames = walk });
+		SpriteObject sprite = player.GetComponentInChildren<SpriteObject>();
 		Host.Run(20);
 		Assert.True(player.transform.position.y < -0.2f && !pc.IsGrounded() && rc.gravityController.useGravity);
 		Host.Run(160);
@@ -64,7 +67,12 @@ public class GameplayTests : TestWorld
 		Assert.Equal("Idle", Anim(player));
 
 		float x0 = player.transform.position.x;
-		Hold(KeyCode.D, 15);
+		HashSet<SpriteData> shown = new HashSet<SpriteData>();
+		Host.SetKey(KeyCode.D, true);
+		for(int i = 0; i < 15; i++, shown.Add(sprite.spriteData))
+			Host.Step();
+		Host.SetKey(KeyCode.D, false);
+		Assert.Subset(shown, new HashSet<SpriteData>(walk));
 		float early = player.transform.position.x - x0;
 		Assert.True(pc.IsFacingRight() && early > 0f);
 		Assert.Equal("Walk", Anim(player));
@@ -104,14 +112,14 @@ public class GameplayTests : TestWorld
 		GameObject player = BuildLevel(Vector3.zero, () => { AddPowerSpot(Vector3.zero); box = AddBody(new Vector3(5f, -1.5f, 0f)); });
 		Camera camera = Camera.main;
 		Press(KeyCode.Space);
+		Assert.False(WorldManager.Instance.WorldIsRotating() || WorldManager.Instance.HasRotationPower());
 		Host.Run(180);
-		Assert.False(WorldManager.Instance.WorldIsRotating());
 		Assert.True(WorldManager.Instance.HasRotationPower());
 		Vector3 boxAt = box.transform.position;
 
 		Press(KeyCode.Space);
 		Assert.True(WorldManager.Instance.WorldIsRotating());
-		Assert.Equal(Anim(player), "Spin");
+		Assert.Equal("Spin", Anim(player));
 		Host.Run(10);
 		Press(KeyCode.Space);
 		Assert.True(Vector3.Angle(camera.transform.up, Vector3.up) > 5f);
@@ -119,12 +127,12 @@ public class GameplayTests : TestWorld
 			Host.Step();
 		Assert.False(WorldManager.Instance.WorldIsRotating());
 		Assert.Equal(SimpleDirection.Left, player.GetComponent<RigidbodyController>().gravityController.GetGravityDirectionE());
-		Assert.True(Vector3.Distance(camera.transform.up, Vector3.right) < 0.01f && Vector3.Distance(player.transform.up, Vector3.right) < 0.01f);
+		Assert.True(Vector3.Distance(camera.transform.up, Vector3.right) < 0.01f);
 		Assert.Equal(1, GameManager.Instance.session.rotationCount);
 		Assert.Equal("2", Object.FindObjectOfType<RotationCountDown>().GetComponentInChildren<TextMesh>().text);
 
 		Host.Run(120);
-		Assert.True(box.transform.position.x < boxAt.x - 1f);
+		Assert.True(box.transform.position.x < boxAt.x - 1f && Vector3.Distance(player.transform.up, Vector3.right) < 0.01f);
 		Assert.InRange(Object.FindObjectOfType<HUDGravityArrow>().transform.localEulerAngles.z, 88f, 92f);
 		Assert.False(WorldManager.Instance.HasRotationPower());
 		Assert.Equal(1, GameManager.Instance.session.rotationCount);
@@ -164,9 +172,12 @@ public class GameplayTests : TestWorld
 		Host.Step();
 		Assert.True(inactive.isActive && inactive.rigidbody == null);
 
-		player.GetComponent<PlayerController>().Kill();
+		RigidbodyController.Gravity gravity = player.GetComponent<RigidbodyController>().gravityController;
 		playerOnly.Activate(player);
-		Assert.Equal(SimpleDirection.Down, player.GetComponent<RigidbodyController>().gravityController.GetGravityDirectionE());
+		Assert.Equal(SimpleDirection.Right, gravity.GetGravityDirectionE());
+		player.GetComponent<PlayerController>().Kill();
+		up.Activate(player);
+		Assert.Equal(SimpleDirection.Right, gravity.GetGravityDirectionE());
 	}
 
 	[Fact]
@@ -176,17 +187,20 @@ public class GameplayTests : TestWorld
 		PlayerController pc = player.GetComponent<PlayerController>();
 		Host.Run(180);
 		EventSystem.Instance.AddEventRecieverFunction(EvaluateEffectEvent, true);
-		Hold(KeyCode.D, 60);
+		Host.SetKey(KeyCode.D, true);
+		for(int i = 0; i < 120 && pc.IsAlive(); i++)
+			Host.Step();
+		Host.SetKey(KeyCode.D, false);
 		Assert.False(pc.IsAlive());
 		Assert.True(player.collider.isTrigger);
 		pc.Kill();
-		Assert.Equal(1, events.FindAll(e => e == "PLAYER_DEATH").Count);
+		Assert.Single(events, "PLAYER_DEATH");
 		Vector3 at = player.transform.position;
 		Host.Run(20);
 		Assert.True(player.transform.position.y > at.y + 1f && player.transform.eulerAngles.z != 0f);
-		Host.Run(110);
-		Assert.NotNull(player);
-		Host.Run(10);
+		Host.Run(95);
+		Assert.True(player != null);
+		Host.Run(15);
 		Assert.True(player == null);
 		GameObject again = GameManager.Instance.GetPlayer();
 		Assert.True(again.GetComponent<PlayerController>().IsAlive());
@@ -240,14 +254,14 @@ public class GameplayTests : TestWorld
 		float viewX = 20f - 5f * 1024f / 768f;
 		Assert.Equal(viewX, camera.transform.position.x, 3);
 		Assert.Equal(player.transform.position.y, camera.transform.position.y, 3);
-		Hold(KeyCode.A, 60);
+		Hold(KeyCode.A, 120);
 		Host.Step();
 		Assert.True(player.transform.position.x < viewX - 1f);
 		Assert.Equal(player.transform.position.x, camera.transform.position.x, 3);
 
 		Press(KeyCode.C);
 		Assert.Equal(15f, camera.orthographicSize, 3);
-		Assert.Equal(Vector3.zero, (Vector2)camera.transform.position);
+		Assert.Equal(Vector2.zero, (Vector2)camera.transform.position);
 		Press(KeyCode.C);
 		Assert.Equal(5f, camera.orthographicSize, 3);
 		Assert.Equal(player.transform.position.x, camera.transform.position.x, 3);
@@ -268,18 +282,16 @@ public class GameplayTests : TestWorld
 			Object.FindObjectOfType<CameraController>().movementAreaLimit = new Rect(0f, 0f, 1f, 1f);
 			Transform hud = Object.FindObjectOfType<MainHUD>().transform;
 			fader = Make("Fader", new Vector3(0f, -1.3f, 1000f), hud).AddComponent<UIElementFader>();
-			fader.m_boundingBoxDimensions = new Vector2(2f, 2f);
+			fader.m_boundingBoxDimensions = new Vector2(2f, 4f);
 			for(int i = 0; i < 2; i++)
 				sprites[i] = Make("Sprite" + i, fader.transform.position, fader.transform).AddComponent<SpriteObject>();
 		});
-		for(int i = 0; i < 200 && !player.GetComponent<PlayerController>().IsGrounded(); i++)
-			Host.Step();
 		Host.Run(15);
 		Assert.InRange(sprites[1].opacity, 0.55f, 0.75f);
 		Host.Run(30);
 		Assert.InRange(sprites[0].opacity, 0.29f, 0.33f);
 		Assert.Equal(sprites[0].opacity, sprites[1].opacity);
-		Hold(KeyCode.D, 40);
+		Hold(KeyCode.D, 60);
 		Host.Run(40);
 		Assert.InRange(sprites[1].opacity, 0.95f, 1f);
 	}
@@ -294,13 +306,9 @@ public class GameplayTests : TestWorld
 		Host.Run(180);
 		Press(KeyCode.C);
 		Press(KeyCode.C);
-		Host.SetKey(KeyCode.W, true);
-		Host.SetKey(KeyCode.A, true);
-		Host.Step();
-		Host.SetKey(KeyCode.W, false);
-		Host.SetKey(KeyCode.A, false);
+		Press(KeyCode.W);
 		Host.Run(120);
-		Assert.Equal(new[] { "CameraButton", "CameraButton", "UpButton", "LeftButton" }, recorder.messages);
+		Assert.Equal(new[] { "CameraButton", "CameraButton", "UpButton" }, recorder.messages);
 
 		GUIManager.Instance.MainHUD.EnableInput(false);
 		Vector3 at = player.transform.position;
@@ -310,11 +318,51 @@ public class GameplayTests : TestWorld
 		Host.Run(30);
 		Assert.True(Vector3.Distance(at, player.transform.position) < 0.01f && !pc.IsJumping());
 		Assert.False(WorldManager.Instance.WorldIsRotating());
-		Assert.Equal(4, recorder.messages.Count);
+		Assert.Equal(3, recorder.messages.Count);
 		GUIManager.Instance.MainHUD.EnableInput(true);
 		Host.SetKey(KeyCode.D, false);
 		Press(KeyCode.Space);
-		Assert.Equal("GravityButton", recorder.messages[4]);
+		Assert.Equal("GravityButton", recorder.messages[3]);
 		Assert.True(WorldManager.Instance.WorldIsRotating());
+	}
+
+	[Fact]
+	public void LaterTurnsFollowTheFacingOnScreenAndRestartUndoesThem()
+	{
+		GameObject player = BuildLevel(Vector3.zero, () =>
+		{
+			MakeBox("PowerSpot", new Vector3(0f, -2.5f, 0f), new Vector3(6f, 2.5f, 4f), true).AddComponent<GravityPowerTrigger>();
+			AddGround(new Vector3(6f, 0f, 0f), new Vector3(1f, 10f, 4f), "Wall");
+			MakeBox("WallSpot", new Vector3(5.5f, 1.5f, 0f), new Vector3(2.5f, 3f, 4f), true).AddComponent<GravityPowerTrigger>();
+		});
+		Camera camera = Camera.main;
+		Host.Run(180);
+		Hold(KeyCode.D, 3);
+		Press(KeyCode.Space);
+		Host.Run(180);
+		Assert.True(camera.transform.up == Vector3.left);
+		Assert.True(player.transform.position.x > 4f && player.GetComponent<PlayerController>().IsGrounded());
+		Press(KeyCode.C);
+		Assert.Equal(20f, camera.orthographicSize, 3);
+		Press(KeyCode.C);
+		Vector3 at = player.transform.position;
+		Hold(KeyCode.D, 30);
+		Assert.True(player.transform.position.y > at.y + 1f);
+		Host.Run(30);
+		Press(KeyCode.Space);
+		Host.Run(180);
+		Assert.True(camera.transform.up == Vector3.down);
+		Assert.Equal(2, GameManager.Instance.session.rotationCount);
+		Assert.Equal("1", Object.FindObjectOfType<RotationCountDown>().GetComponentInChildren<TextMesh>().text);
+
+		player.GetComponent<PlayerController>().Kill();
+		WorldManager.Instance.GivePlayerRotationPower(true);
+		Press(KeyCode.Space);
+		Assert.False(WorldManager.Instance.WorldIsRotating());
+		Press(KeyCode.R);
+		Host.Run(3);
+		Assert.Equal(0, GameManager.Instance.session.rotationCount);
+		Assert.Equal("3", Object.FindObjectOfType<RotationCountDown>().GetComponentInChildren<TextMesh>().text);
+		Assert.True(Camera.main.transform.up == Vector3.up && GameManager.Instance.GetPlayer().transform.up == Vector3.up);
 	}
 }

@@ -180,6 +180,38 @@ public class MenuTests : TestWorld
 		Mouse(from + step * frames, false);
 	}
 
+	/// <summary>A level opened through navigation, a sprite in its HUD; with end, the level's end (grandmother,
+	/// wolf, swinging pivot) and an apple where the falling player meets them.</summary>
+	static void Play(string scene, bool end = false)
+	{
+		BuildLevel(Vector3.zero, () =>
+		{
+			Sprite("HUDSprite", GameObject.Find("MainHUD").transform);
+			if(!end)
+				return;
+			Vector3 at = new Vector3(0f, -2f, 0f);
+			NextLevelTriggerEvent e = MakeBox("EndLevel", at, new Vector3(1f, 0.4f, 4f), true).AddComponent<NextLevelTriggerEvent>();
+			e.completeLevelDelay = 0.1f;
+			e.grandmother = Sprite("Grandmother", e.transform).gameObject;
+			e.wolf = Sprite("Wolf", e.transform).gameObject;
+			e.grandmother.AddComponent<AnimationController>();
+			e.wolf.AddComponent<AnimationController>();
+			Make("Pivot", at, e.transform).AddComponent<SwingEffect>();
+			MakeBox("Apple", at, new Vector3(1f, 0.4f, 4f), true).AddComponent<ApplePickup>();
+		}, scene);
+		LoadManager.Instance.ReloadLevel();
+		Host.Run(30);
+	}
+
+	/// <summary>Runs the level until the "LevelCompleted" overlay is up and started.</summary>
+	static LevelCompletedScreen Finish()
+	{
+		for(int i = 0; i < 300 && Find<LevelCompletedScreen>() == null; i++)
+			Host.Step();
+		Host.Step();
+		return Find<LevelCompletedScreen>();
+	}
+
 	[Fact]
 	public void ButtonsSendPressAndReleaseToTheirScreen()
 	{
@@ -197,6 +229,7 @@ public class MenuTests : TestWorld
 		Assert.Equal(3, log.got.Count);
 
 		// A drag that starts on a level button scrolls the page and releases no level.
+		GameManager.Instance.session.selectedWorld = 1;
 		LevelSelect();
 		Go("LevelSelect");
 		Drag(Level(2).transform.position, Vector3.left * 0.5f, 4);
@@ -483,5 +516,114 @@ public class MenuTests : TestWorld
 		Go("MainMenu");
 		Host.Step();
 		Assert.Null(Find<KeyboardPointer>());
+	}
+
+	[Fact]
+	public void PauseStopsTheLevelAndItsButtonsLeaveIt()
+	{
+		MusicController music = Managers();
+		Host.RegisterScene("PauseScreen", () =>
+		{
+			PauseScreen p = Screen<PauseScreen>("PauseScreen", true);
+			p.musicEnable = Sprite("MusicOff", p.transform);
+			p.soundEnable = Sprite("SoundOff", p.transform);
+			Text("WorldLevel", p.transform);
+			Buttons(p.gameObject, "ResumeButton", "RestartButton", "LevelSelectButton", "MainMenuButton", "MusicButton", "SoundButton");
+		});
+		Play("Spring04");
+		MainHUD hud = GUIManager.Instance.MainHUD;
+		SpriteObject hudSprite = GameObject.Find("HUDSprite").GetComponent<SpriteObject>();
+		Press(KeyCode.Escape);
+		Host.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(hud.IsInputEnabled() || hudSprite.visible);
+		Assert.Equal("Level 1-4", GameObject.Find("WorldLevel").GetComponent<TextMesh>().text);
+		Assert.True(music.Muffled);
+
+		PauseScreen pause = Find<PauseScreen>();
+		Assert.False(pause.musicEnable.visible || pause.soundEnable.visible);
+		Tap("MusicButton");
+		Tap("SoundButton");
+		Assert.False(music.IsEnabled() || SoundManager.Instance.IsEnabled());
+		Assert.True(pause.musicEnable.visible && pause.soundEnable.visible);
+		Tap("MusicButton");
+		Tap("SoundButton");
+		Assert.False(pause.musicEnable.visible || pause.soundEnable.visible);
+
+		Tap("ResumeButton");
+		Assert.Null(Find<PauseScreen>());
+		Assert.True(hud.IsInputEnabled() && hudSprite.visible);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(music.Muffled);
+		Assert.Equal("Spring04", Application.loadedLevelName);
+
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		string[] to = { "RestartButton", "Spring04", "LevelSelectButton", "LevelSelect", "MainMenuButton", "MainMenu" };
+		for(int i = 0; i < to.Length; i += 2)
+		{
+			if(i == 4)
+				Play("Spring04");
+			Press(KeyCode.Escape);
+			Host.Step();
+			Assert.True(music.Muffled);
+			Tap(to[i]);
+			Assert.Equal(to[i + 1], Application.loadedLevelName);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(music.Muffled);
+			Assert.Null(Find<PauseScreen>());
+		}
+		Assert.True(player == null);
+	}
+
+	[Fact]
+	public void LevelCompletedAwardsApplesRecordsAndUnlocks()
+	{
+		Managers();
+		Host.RegisterScene("LevelCompleted", () =>
+		{
+			LevelCompletedScreen s = Screen<LevelCompletedScreen>("LevelCompleted", true);
+			GameObject[] a = new GameObject[4];
+			for(int i = 0; i < 4; i++)
+			{
+				a[i] = Make("Award" + i, s.transform.position, s.transform);
+				SimpleMover m = a[i].AddComponent<SimpleMover>();
+				m.desiredPosition = s.transform.position + new Vector3(i - 2f, 0f, 0f);
+				m.moveTime = 0.2f;
+			}
+			s.levelApple = a[0];
+			s.finishedLevelApple = a[1];
+			s.bonusRotationsApple = a[2];
+			s.newHighscoreIndicator = a[3];
+			Text("WorldLevel", s.transform);
+			Buttons(s.gameObject, "NextLevelButton", "RestartButton", "LevelSelectButton");
+		});
+		Play("Spring04", true);
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		LevelCompletedScreen done = Finish();
+		Vector3 start = done.transform.position;
+		Assert.Equal("Level 1-4", GameObject.Find("WorldLevel").GetComponent<TextMesh>().text);
+		Host.Run(20);
+		Assert.NotNull(done.levelApple.GetComponent<BounceEffect>());
+		Assert.Equal(start, done.finishedLevelApple.transform.position);
+		Host.Run(130);
+		foreach(GameObject apple in new[] { done.levelApple, done.finishedLevelApple, done.bonusRotationsApple })
+			Assert.NotNull(apple.GetComponent<BounceEffect>());
+		Assert.Equal(start + new Vector3(1f, 0f, 0f), done.newHighscoreIndicator.transform.position);
+		Assert.Equal(3, PlayerPrefs.GetInt("GoldenApples_1-4"));
+		Assert.Equal(5, PlayerPrefs.GetInt("ProgressLevel"));
+
+		Tap("RestartButton");
+		Assert.True(player == null);
+		Assert.Equal("Spring04", Application.loadedLevelName);
+		Finish();
+		Tap("LevelSelectButton");
+		Assert.Equal("LevelSelect", Application.loadedLevelName);
+
+		// The last level of a world unlocks and plays level 1 of the next.
+		Play("Spring12", true);
+		Finish();
+		Tap("NextLevelButton");
+		Assert.Equal("Summer01", Application.loadedLevelName);
+		Assert.Equal(2, PlayerPrefs.GetInt("ProgressWorld"));
 	}
 }
