@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Level objects (issue 5): boxes, buttons and doors, keys, apples, hazards, platforms, wrapping, level end, effects.
+/// Level objects (issue 5): boxes, buttons and doors, keys, apples, hazards, platforms, wrapping, level end,
+/// effects and event triggers, each in a level built with BuildLevel. Posted events are seen through effect
+/// prefabs the tests list with the VFXEventManager.
 /// </summary>
 public class LevelObjectsTests : TestWorld
 {
@@ -47,16 +50,9 @@ public class LevelObjectsTests : TestWorld
 		return box;
 	}
 
-	static GameObject Wood(Vector3 at, Vector3 size)
+	static GameObject Button(Vector3 at, Door door, float height = .2f)
 	{
-		GameObject ground = AddGround(at, size, "Wood");
-		ground.AddComponent<SurfaceMaterial>();
-		return ground;
-	}
-
-	static GameObject Button(Vector3 at, Door door)
-	{
-		GameObject button = MakeBox("Button", at, new Vector3(1f, .2f, 1f));
+		GameObject button = MakeBox("Button", at, new Vector3(1f, height, 1f));
 		ButtonTrigger trigger = button.AddComponent<ButtonTrigger>();
 		trigger.buttonBase = trigger.baseObject = Make("Base", at + Vector3.down);
 		trigger.messageRecipient = door.gameObject;
@@ -81,7 +77,7 @@ public class LevelObjectsTests : TestWorld
 		GameObject box = null, up = null, down = null;
 		GameObject player = BuildLevel(Vector3.zero, () =>
 		{
-			Wood(new Vector3(0f, -3f, 0f), new Vector3(20f, 1.2f, 4f));
+			GameObject.Find("Ground").AddComponent<SurfaceMaterial>();
 			AddGround(new Vector3(8.5f, 0f, 0f), new Vector3(1f, 10f, 4f), "Wall");
 			box = Box(new Vector3(3f, 1f, 0f));
 			up = Box(new Vector3(-6f, -1.5f, 0f), SimpleDirection.Up);
@@ -94,7 +90,7 @@ public class LevelObjectsTests : TestWorld
 		Watch(up, "ON_TWIN_BOX_CRUSHED");
 		Host.Run(120);
 		Assert.Equal(1, Spawned("BOX_LAND_WOOD"));
-		Assert.Equal(-1.9f, box.transform.position.y, 2);
+		Assert.Equal(-2f, box.transform.position.y, 2);
 		Assert.False(up.active || down.active);
 		Assert.Equal(1, Spawned("ON_TWIN_BOX_CRUSHED"));
 
@@ -119,20 +115,19 @@ public class LevelObjectsTests : TestWorld
 	}
 
 	[Fact]
-	public void ButtonsOpenDoors_AllMustBeDown_PermanentStays()
+	public void ButtonsPressedByBoxesOrThePlayerOpenDoors_AllMustBeDown_PermanentStays()
 	{
 		Door door = null, stays = null;
-		GameObject[] boxes = new GameObject[3];
+		GameObject[] boxes = new GameObject[2];
 		BuildLevel(Vector3.zero, () =>
 		{
 			door = Door(new Vector3(6f, 0f, 0f));
 			stays = Door(new Vector3(8f, 0f, 0f), true);
 			Button(new Vector3(-3f, -1.9f, 0f), door);
 			Button(new Vector3(-5f, -1.9f, 0f), door);
-			Button(new Vector3(-7f, -1.9f, 0f), stays);
+			Button(new Vector3(0f, -2f, 0f), stays, 1f);
 			boxes[0] = Box(new Vector3(-3f, 4f, 0f));
 			boxes[1] = Box(new Vector3(-5f, 9f, 0f));
-			boxes[2] = Box(new Vector3(-7f, 4f, 0f));
 		});
 		Host.Run(130);
 		Assert.Equal(-1.8f, boxes[0].transform.position.y, 2);
@@ -141,7 +136,7 @@ public class LevelObjectsTests : TestWorld
 		Host.Run(90);
 		Assert.Equal(3f, door.transform.position.y);
 		boxes[1].GetComponent<BoxObject>().Kill();
-		boxes[2].GetComponent<BoxObject>().Kill();
+		Host.SetKey(KeyCode.D, true);
 		Host.Run(20);
 		Assert.Equal(3f, door.transform.position.y);
 		Host.Run(80);
@@ -150,10 +145,10 @@ public class LevelObjectsTests : TestWorld
 	}
 
 	[Fact]
-	public void Keys_PickedUpOnceShownInTheRowUsedByTheDoor()
+	public void Keys_PickedUpOnceShownInTheRowUsedByTheirOwnDoorOnly()
 	{
 		GameObject key = null;
-		Door door = null;
+		Door door = null, other = null;
 		GameObject player = BuildLevel(Vector3.zero, () =>
 		{
 			Make("InventoryManager", Vector3.zero).AddComponent<InventoryManager>();
@@ -164,6 +159,8 @@ public class LevelObjectsTests : TestWorld
 			key.AddComponent<PickupEffect>();
 			door = Door(new Vector3(6f, 0f, 0f));
 			door.keyID = "gold";
+			other = Door(new Vector3(-3f, 0f, 0f));
+			other.keyID = "silver";
 		});
 		Effects("KEY_PICKUP", "KEY_OPEN");
 		Watch(key, "KEY_PICKUP", "KEY_OPEN");
@@ -180,8 +177,16 @@ public class LevelObjectsTests : TestWorld
 		Vector3 slot = gui.ScreenToWorldPoint(new Vector3(Screen.width * .1f, Screen.height * .9f, 0f));
 		Assert.Equal(new Vector2(slot.x, slot.y), (Vector2)key.transform.position);
 		Assert.Equal(1f, key.transform.localScale.x, 3);
+		Host.SetKey(KeyCode.A, true);
+		Host.Run(100);
+		Host.SetKey(KeyCode.A, false);
+		Assert.Equal(-2f, player.transform.position.x, 2);
+		Assert.Equal(0f, other.transform.position.y);
+		Assert.True(InventoryManager.Instance.HasItem(ItemType.Key, "gold"));
 		Host.SetKey(KeyCode.D, true);
-		Host.Run(70);
+		for(int i = 0; i < 300 && Spawned("KEY_OPEN") == 0; i++)
+			Host.Step();
+		Host.Run(20);
 		Assert.Equal(1, Spawned("KEY_OPEN"));
 		Assert.False(InventoryManager.Instance.HasItem(ItemType.Key, "gold"));
 		Assert.True(door.transform.position.y > 1f);
@@ -211,6 +216,7 @@ public class LevelObjectsTests : TestWorld
 		Assert.False(apple.active);
 		player.GetComponent<PlayerController>().Kill();
 		Host.Run(40);
+		Assert.True(player.transform.position.y > 1f);
 		Assert.Equal(1, GameManager.Instance.session.appleCount);
 		Assert.True(high.active);
 	}
@@ -299,46 +305,227 @@ public class LevelObjectsTests : TestWorld
 	}
 
 	[Fact]
-	public void Platforms()
+	public void Platforms_MoveShakeGrowCarryAndStandStillDuringATurn()
 	{
 		Platform temp = null, grow = null, constant = null;
 		GameObject lift = null, once = null, box = null;
 		GameObject player = BuildLevel(Vector3.zero, () =>
 		{
-			temp = Plat(new Vector3(0f, -2f, 0f), new Vector3(2f, .5f, 1f));
+			temp = Plat(new Vector3(-2.5f, -2f, 0f), Vector3.one);
 			temp.temporarySetting.isEnabled = true;
 			temp.temporarySetting.lifeTime = 1f;
-			grow = Plat(new Vector3(3f, -1.5f, 0f), Vector3.one);
+			grow = Plat(new Vector3(2.5f, -1.5f, 0f), Vector3.one);
 			grow.expandingSetting.isEnabled = true;
 			grow.expandingSetting.scaleTime = .5f;
 			grow.expandingSetting.expandedDuration = 1f;
 			constant = Plat(new Vector3(6f, 3f, 0f), Vector3.one);
 			constant.isConstant = true;
-			lift = Mover(new Vector3(-6f, -1f, 0f), new Vector3(0f, 1f, 0f), 1f, new Vector3(2f, .5f, 1f));
+			lift = Mover(new Vector3(-6f, -1f, 0f), Vector3.up, 1f, new Vector3(2f, .5f, 1f));
 			lift.AddComponent<AttachObjectTrigger>();
-			once = Mover(new Vector3(-8f, 3f, 0f), new Vector3(0f, 1f, 0f), .5f, Vector3.one);
+			once = Mover(new Vector3(-8f, 3f, 0f), Vector3.up, .5f, Vector3.one);
 			once.GetComponent<Platform>().moveSetting.moveOnce = true;
 			box = Box(new Vector3(-6f, 0f, 0f));
 			box.AddComponent<MaintainMomentum>();
 		});
-		for(int i = 0; i < 24; i++)
-		{
-			if(i == 6) Host.SetKey(KeyCode.D, true);
-			Host.Run(5);
-			System.Console.WriteLine(Time.time + " p " + player.transform.position + " temp " + temp.transform.position + temp.gameObject.active + " grow " + grow.transform.localScale + " lift " + lift.transform.position + " once " + once.transform.position + " box " + box.transform.position);
-		}
+		Host.Run(30);
+		float carried = box.transform.position.y - lift.transform.position.y;
+		Host.Run(29);
+		Assert.Equal(0f, lift.transform.position.y, 1);
+		Assert.Equal(carried, box.transform.position.y - lift.transform.position.y, 3);
+		Host.Run(60);
+		Assert.Equal(-1f, lift.transform.position.y, 1);
+		Assert.Equal(4f, once.transform.position.y, 1);
+
+		Host.SetKey(KeyCode.D, true);
+		for(int i = 0; i < 120 && player.transform.position.x < 1.49f; i++)
+			Host.Step();
 		Host.SetKey(KeyCode.D, false);
-		for(int i = 0; i < 24; i++)
-		{
-			Host.Run(5);
-			System.Console.WriteLine(Time.time + " p " + player.transform.position + " temp " + temp.transform.position + temp.gameObject.active + " grow " + grow.transform.localScale + " lift " + lift.transform.position + " once " + once.transform.position + " box " + box.transform.position);
-		}
+		Host.Run(45);
+		Assert.Equal(2f, grow.transform.localScale.x, 3);
+		Host.SetKey(KeyCode.A, true);
+		for(int i = 0; i < 200 && player.transform.position.x > -1.49f; i++)
+			Host.Step();
+		Host.SetKey(KeyCode.A, false);
+		Vector3 at = temp.transform.position;
+		Host.Run(5);
+		Assert.NotEqual(at, temp.transform.position);
+		Assert.True(temp.gameObject.active);
+		Host.Run(60);
+		Assert.False(temp.gameObject.active);
+		Assert.Equal(1f, grow.transform.localScale.x, 3);
+
 		WorldManager.Instance.GivePlayerRotationPower(true);
 		Press(KeyCode.Space);
-		for(int i = 0; i < 24; i++)
+		at = lift.transform.position;
+		for(int i = 0; i < 300 && WorldManager.Instance.WorldIsRotating(); i++)
 		{
-			Host.Run(5);
-			System.Console.WriteLine(Time.time + " rot " + WorldManager.Instance.WorldIsRotating() + " p " + player.transform.position + " lift " + lift.transform.position + " box " + box.transform.position + box.GetComponent<MaintainMomentum>().activated + " c " + constant.transform.eulerAngles + Camera.main.transform.eulerAngles);
+			Assert.Equal(at, lift.transform.position);
+			Host.Step();
 		}
+		Assert.Equal(Camera.main.transform.eulerAngles, constant.transform.eulerAngles);
+		Assert.Equal(270f, constant.transform.eulerAngles.z, 1);
+		Assert.True(box.GetComponent<MaintainMomentum>().activated);
+	}
+
+	[Fact]
+	public void WorldWrapping_BringsALivingPlayerBackOnTheOtherSide()
+	{
+		GameObject player = BuildLevel(Vector3.zero, () =>
+		{
+			WorldWrapper wrapper = Make("Wrapper", Vector3.zero).AddComponent<WorldWrapper>();
+			wrapper.m_Width = 12f;
+		});
+		Effects("WORLD_WRAPPED_PLAYER");
+		PlayerController pc = player.GetComponent<PlayerController>();
+		Host.Run(30);
+		Assert.True(pc.IsGrounded());
+		Host.SetKey(KeyCode.D, true);
+		float x = 0f;
+		for(int i = 0; i < 200 && player.transform.position.x >= x; i++)
+		{
+			x = player.transform.position.x;
+			Host.Step();
+		}
+		Assert.True(player.transform.position.x < -5.5f);
+		Assert.False(pc.IsGrounded());
+		Assert.Equal(1, Spawned("WORLD_WRAPPED_PLAYER"));
+		Host.SetKey(KeyCode.D, false);
+		pc.Kill();
+		Host.Run(100);
+		Assert.True(player.transform.position.y < -10f);
+		Assert.Equal(1, Spawned("WORLD_WRAPPED_PLAYER"));
+	}
+
+	[Fact]
+	public void LevelEnd_OnceForALivingPlayer()
+	{
+		GameObject grandmother = null, wolf = null, pivot = null;
+		int overlays = 0;
+		Host.RegisterScene("LevelCompleted", () => overlays++);
+		GameObject player = BuildLevel(Vector3.zero, () =>
+		{
+			grandmother = Make("Grandmother", new Vector3(5f, -1f, 0f));
+			grandmother.AddComponent<SpriteObject>();
+			grandmother.AddComponent<AnimationController>();
+			wolf = Make("Wolf", new Vector3(7f, -1f, 0f));
+			wolf.AddComponent<AnimationController>();
+			NextLevelTriggerEvent end = MakeBox("EndLevel", new Vector3(3f, -1.5f, 0f), Vector3.one, true).AddComponent<NextLevelTriggerEvent>();
+			end.grandmother = grandmother;
+			end.wolf = wolf;
+			pivot = Make("Pivot", new Vector3(3f, 0f, 0f), end.transform);
+			pivot.AddComponent<SwingEffect>();
+		});
+		PlayerController pc = player.GetComponent<PlayerController>();
+		Host.SetKey(KeyCode.D, true);
+		for(int i = 0; i < 120 && pc.EnableMovementControl; i++)
+			Host.Step();
+		Assert.False(GUIManager.Instance.MainHUD.IsInputEnabled());
+		Assert.False(player.rigidbody.isKinematic);
+		Assert.True(grandmother.GetComponent<AnimationController>().IsPlaying("Dance"));
+		Assert.False(pivot.GetComponent<SwingEffect>().enabled);
+		float x = player.transform.position.x;
+		Host.Run(61);
+		Assert.Equal(x, player.transform.position.x);
+		Assert.False(grandmother.GetComponent<SpriteObject>().visible);
+		Assert.True(wolf.GetComponent<AnimationController>().IsPlaying("Grab"));
+		Vector3 at = player.transform.position;
+		player.transform.position = new Vector3(-5f, at.y, 0f);
+		Host.Step();
+		player.transform.position = at;
+		Host.Run(150);
+		Assert.Equal(0, overlays);
+		Host.Run(60);
+		Assert.Equal(1, overlays);
+	}
+
+	[Fact]
+	public void Effects_AtThePosterWhenRegistered_AtEveryRegisteredWhenNone()
+	{
+		GameObject near = null, far = null;
+		GameObject player = BuildLevel(Vector3.zero, () =>
+		{
+			near = MakeBox("Apple", new Vector3(2f, -1.5f, 0f), Vector3.one, true);
+			near.AddComponent<ApplePickup>();
+			far = MakeBox("Apple", new Vector3(-6f, 2f, 0f), Vector3.one, true);
+			far.AddComponent<ApplePickup>();
+		});
+		Effects("STAR_GAINED", "KEY_PICKUP");
+		Host.SetKey(KeyCode.D, true);
+		Host.Run(40);
+		Object[] fx = Object.FindObjectsOfType(typeof(Mark));
+		Assert.Single(fx);
+		Assert.Equal(near.transform.position, ((Mark)fx[0]).transform.position);
+		EventSystem.Instance.PostEvent(new EventRequestData("STAR_GAINED", null, null, 0f));
+		Assert.Equal(3, Spawned("STAR_GAINED"));
+		Assert.Contains(Object.FindObjectsOfType(typeof(Mark)), m => ((Mark)m).transform.position == far.transform.position);
+		EventSystem.Instance.PostEvent(new EventRequestData("KEY_PICKUP", null, near, 0f));
+		EventSystem.Instance.PostEvent(new EventRequestData("STAR_GAINED", null, player, 0f));
+		EventSystem.Instance.PostEvent(new EventRequestData("WORLD_WRAPPED_PLAYER", null, player, 0f));
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(Mark)).Length);
+	}
+
+	Dictionary<string, int> heard = new Dictionary<string, int> { { "IN", 0 }, { "ON", 0 }, { "OUT", 0 } };
+
+	void Heard(EventRequestData data)
+	{
+		heard[data.eventID]++;
+	}
+
+	[Fact]
+	public void EventTriggers_PostOnTheirContactKindOnly()
+	{
+		BuildLevel(Vector3.zero, () =>
+		{
+			string[] names = { "IN", "ON", "OUT" };
+			for(int i = 0; i < 3; i++)
+			{
+				EventTrigger trigger = MakeBox("Zone", new Vector3(0f, -1.5f, 0f), new Vector3(2f, 2f, 1f), true).AddComponent<EventTrigger>();
+				trigger.triggerEvent = (EventTrigger.TriggerEvent)i;
+				trigger.eventName = names[i];
+				trigger.eventFunctionCallback = "Heard";
+			}
+		});
+		EventSystem.Instance.AddEventRecieverFunction(Heard, true);
+		Host.Run(40);
+		int enter = heard["IN"], stay = heard["ON"];
+		Assert.True(enter > 0 && stay > 0);
+		Assert.Equal(0, heard["OUT"]);
+		Host.Run(10);
+		Assert.Equal(enter, heard["IN"]);
+		Assert.True(heard["ON"] > stay);
+		Host.SetKey(KeyCode.D, true);
+		Host.Run(90);
+		stay = heard["ON"];
+		Assert.True(heard["OUT"] > 0);
+		Host.Run(10);
+		Assert.Equal(stay, heard["ON"]);
+		Assert.Equal(enter, heard["IN"]);
+	}
+
+	[Fact]
+	public void Crushing_NeedsAHigherPriorityOrSamePriorityDestroyerMovingIn()
+	{
+		GameObject[] boxes = new GameObject[4];
+		BuildLevel(Vector3.zero, () =>
+		{
+			float[] walls = { -9.5f, -5f, 9.5f, 4.5f };
+			for(int i = 0; i < 4; i++)
+			{
+				float side = walls[i] < 0f ? 1f : -1f;
+				AddGround(new Vector3(walls[i], -2f, 0f), Vector3.one, "Wall");
+				boxes[i] = Box(new Vector3(walls[i] + side, -2f, 0f));
+				boxes[i].GetComponent<CrushEvent>().m_priority = i % 3 == 0 ? 0 : 1;
+				GameObject hazard = Mover(new Vector3(walls[i] + (i == 3 ? 2f : 3f) * side, -2f, 0f), new Vector3(i == 3 ? 0f : -1.5f * side, 0f, 0f), .4f, Vector3.one);
+				hazard.GetComponent<Platform>().moveSetting.moveOnce = true;
+				CrushEvent crush = hazard.AddComponent<CrushEvent>();
+				crush.m_priority = 1;
+				crush.m_destroySamePriority = i == 2;
+			}
+		});
+		Host.Run(60);
+		Assert.False(boxes[0].active);
+		Assert.True(boxes[1].active);
+		Assert.False(boxes[2].active);
+		Assert.True(boxes[3].active);
 	}
 }

@@ -182,7 +182,7 @@ public class MenuTests : TestWorld
 
 	/// <summary>A level opened through navigation, a sprite in its HUD; with end, the level's end (grandmother,
 	/// wolf, swinging pivot) and an apple where the falling player meets them.</summary>
-	static void Play(string scene, bool end = false)
+	static void Play(string scene, bool end = false, bool apple = true)
 	{
 		BuildLevel(Vector3.zero, () =>
 		{
@@ -197,7 +197,8 @@ public class MenuTests : TestWorld
 			e.grandmother.AddComponent<AnimationController>();
 			e.wolf.AddComponent<AnimationController>();
 			Make("Pivot", at, e.transform).AddComponent<SwingEffect>();
-			MakeBox("Apple", at, new Vector3(1f, 0.4f, 4f), true).AddComponent<ApplePickup>();
+			if(apple)
+				MakeBox("Apple", at, new Vector3(1f, 0.4f, 4f), true).AddComponent<ApplePickup>();
 		}, scene);
 		LoadManager.Instance.ReloadLevel();
 		Host.Run(30);
@@ -625,5 +626,57 @@ public class MenuTests : TestWorld
 		Tap("NextLevelButton");
 		Assert.Equal("Summer01", Application.loadedLevelName);
 		Assert.Equal(2, PlayerPrefs.GetInt("ProgressWorld"));
+	}
+
+	[Fact]
+	public void LevelCompletedWithoutApplesOrBonusAwardsOnlyTheFinish()
+	{
+		PlayerPrefs.SetInt("GoldenApples_1-4", 3);
+		Managers();
+		Host.RegisterScene("LevelCompleted", () =>
+		{
+			LevelCompletedScreen s = Screen<LevelCompletedScreen>("LevelCompleted", true);
+			s.levelApple = Make("Level", Vector3.zero, s.transform);
+			s.finishedLevelApple = Make("Finish", Vector3.zero, s.transform);
+			s.bonusRotationsApple = Make("Bonus", Vector3.zero, s.transform);
+			s.newHighscoreIndicator = Make("Record", Vector3.zero, s.transform);
+			foreach(Transform t in s.transform)
+				t.gameObject.AddComponent<SimpleMover>().desiredPosition = Vector3.one;
+		});
+		Play("Spring04", true, false);
+		GameManager.Instance.session.rotationCount = 4;
+		LevelCompletedScreen done = Finish();
+		Host.Run(180);
+		Assert.NotNull(done.finishedLevelApple.GetComponent<BounceEffect>());
+		Assert.Null(done.levelApple.GetComponent<BounceEffect>() ?? done.bonusRotationsApple.GetComponent<BounceEffect>());
+		Assert.Equal(Vector3.zero, done.newHighscoreIndicator.transform.position);
+		Assert.Equal(3, PlayerPrefs.GetInt("GoldenApples_1-4"));
+		Assert.Equal(1, GameManager.Instance.session.appleCount);
+	}
+
+	[Fact]
+	public void ScrollStopsAtItsLimitsAndAStillReleaseDoesNotSlide()
+	{
+		Managers();
+		GameManager.Instance.session.selectedWorld = 1;
+		LevelSelect();
+		Go("LevelSelect");
+		Vector3 p = new Vector3(4f, -4f, 0f);
+		Mouse(p, true);
+		for(int i = 1; i <= 8; i++)
+			Mouse(p + Vector3.right * i, true);
+		Assert.Equal(4f, ContainerX(), 2);
+		Mouse(p + Vector3.right * 8f, false);
+		Host.Run(60);
+		Assert.Equal(0f, ContainerX(), 2);
+
+		// Held still before letting go: no slide, and the page it is nearest comes back.
+		Mouse(p, true);
+		Mouse(p + Vector3.left * 3f, true);
+		Mouse(p + Vector3.left * 3f, true);
+		Mouse(p + Vector3.left * 3f, false);
+		Assert.InRange(ContainerX(), -3f, -2f);
+		Host.Run(60);
+		Assert.Equal(0f, ContainerX(), 2);
 	}
 }
