@@ -12,26 +12,24 @@ public class MeshCombineUtility
 		public Matrix4x4 transform;
 	}
 
-	/// <summary>One mesh holding every instance's vertices moved by its matrix (normals turned with
-	/// it), its submesh's triangles re-indexed and its uvs kept. Strips are a drawing detail, so
+	/// <summary>One mesh holding every instance's vertices moved by its matrix, its submesh's
+	/// triangles re-indexed and its uvs kept. Strips are a drawing detail, so
 	/// generateStrips changes nothing here.</summary>
 	public static Mesh Combine(MeshInstance[] combines, bool generateStrips)
 	{
-		List<Vector3> vertices = new List<Vector3>(), normals = new List<Vector3>();
+		List<Vector3> vertices = new List<Vector3>();
 		List<Vector2> uvs = new List<Vector2>();
 		List<int> triangles = new List<int>();
 		foreach (MeshInstance combine in combines)
 		{
 			if (combine.mesh == null) continue;
 			Mesh mesh = combine.mesh;
-			Vector3[] v = mesh.vertices, n = mesh.normals;
+			Vector3[] v = mesh.vertices;
 			Vector2[] uv = mesh.uv;
-			Matrix4x4 normalMatrix = combine.transform.inverse.transpose;
 			int offset = vertices.Count;
 			for (int i = 0; i < v.Length; i++)
 			{
 				vertices.Add(combine.transform.MultiplyPoint(v[i]));
-				normals.Add(i < n.Length ? normalMatrix.MultiplyVector(n[i]).normalized : Vector3.zero);
 				uvs.Add(i < uv.Length ? uv[i] : Vector2.zero);
 			}
 			foreach (int index in mesh.GetTriangles(combine.subMeshIndex))
@@ -40,7 +38,6 @@ public class MeshCombineUtility
 		Mesh result = new Mesh();
 		result.name = "Combined Mesh";
 		result.vertices = vertices.ToArray();
-		result.normals = normals.ToArray();
 		result.uv = uvs.ToArray();
 		result.triangles = triangles.ToArray();
 		return result;

@@ -6,14 +6,13 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		bool playing;
 		float started;
 
 		public bool isPlaying
 		{
-			get { return playing && enabled && clip != null && (loop || Time.time - started < clip.length / pitch); }
+			get { return playing && enabled && clip != null && (loop || Time.time - started < clip.length); }
 		}
 
 		public void Play()

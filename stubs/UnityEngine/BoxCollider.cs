@@ -4,7 +4,7 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = new Vector3(1f, 1f, 1f);
-		public Vector3 center;
+		public Vector3 center = Vector3.zero;
 
 		internal override void LocalBox(out Vector3 c, out Vector3 s)
 		{

@@ -3,20 +3,17 @@ namespace UnityEngine
 {
 	public class Collision
 	{
-		public Collider collider { get; private set; }
 		public Rigidbody rigidbody { get; private set; }
 		public GameObject gameObject { get; private set; }
-		public Transform transform { get { return gameObject.transform; } }
+		public Collider collider { get; private set; }
 		public ContactPoint[] contacts { get; private set; }
-		public Vector3 relativeVelocity { get; private set; }
 
-		internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts, Vector3 relativeVelocity)
+		internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts)
 		{
-			collider = other;
 			rigidbody = otherBody;
 			gameObject = other.gameObject;
+			collider = other;
 			this.contacts = contacts;
-			this.relativeVelocity = relativeVelocity;
 		}
 	}
 }

@@ -43,32 +43,21 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Setting it on wakes the scripts not yet awake.</summary>
 		public bool active
 		{
 			get { return activeFlag; }
-			set { SetActive(value); }
-		}
-
-		public bool activeSelf { get { return activeFlag; } }
-
-		public bool activeInHierarchy { get { return activeFlag && (t.parent == null || t.parent.gameObject.activeInHierarchy); } }
-
-		public void SetActive(bool value)
-		{
-			if (activeFlag == value) return;
-			activeFlag = value;
-			if (!InScene) return;
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour m && !m.destroyed)
-				{
-					if (!m.awoken) { if (value) World.Wake(m); }
-					else if (m.enabled) World.Call(m, value ? "OnEnable" : "OnDisable");
-				}
+			set
+			{
+				if (activeFlag == value) return;
+				activeFlag = value;
+				if (value && InScene) World.Wake(this);
+			}
 		}
 
 		public void SetActiveRecursively(bool state)
 		{
-			SetActive(state);
+			active = state;
 			foreach (Transform child in t.children.ToArray()) child.gameObject.SetActiveRecursively(state);
 		}
 
@@ -78,7 +67,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public Component AddComponent(Type type)
 		{
@@ -118,8 +106,6 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(c)) list.Add(c);
 			return ToArray(list, type);
 		}
-
-		public T[] GetComponents<T>() where T : Component { return (T[])GetComponents(typeof(T)); }
 
 		public Component GetComponentInChildren(Type type)
 		{
@@ -165,20 +151,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { World.Send(this, methodName, value, options == SendMessageOptions.RequireReceiver, false); }
 
 		public void BroadcastMessage(string methodName) { World.Send(this, methodName, World.NoArg, true, true); }
-		public void BroadcastMessage(string methodName, object parameter) { World.Send(this, methodName, parameter, true, true); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { World.Send(this, methodName, World.NoArg, options == SendMessageOptions.RequireReceiver, true); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { World.Send(this, methodName, parameter, options == SendMessageOptions.RequireReceiver, true); }
-
-		public void SendMessageUpwards(string methodName) { Upwards(methodName, World.NoArg, true); }
-		public void SendMessageUpwards(string methodName, object value) { Upwards(methodName, value, true); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Upwards(methodName, value, options == SendMessageOptions.RequireReceiver); }
-
-		void Upwards(string methodName, object value, bool require)
-		{
-			bool any = false;
-			for (Transform p = t; p != null; p = p.parent) any |= World.Send(p.gameObject, methodName, value, false, false);
-			if (!any && require) Debug.LogWarning("SendMessage " + methodName + " has no receiver!");
-		}
 
 		/// <summary>The first active scene object of that name; a name with '/' is a path from a root.</summary>
 		public static GameObject Find(string name)
@@ -204,13 +177,6 @@ namespace UnityEngine
 			foreach (GameObject go in World.objects)
 				if (go.Live && go.tag == tag) return go;
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return World.objects.FindAll(go => go.Live && go.tag == tag).ToArray();
 		}
 	}
 }

@@ -17,11 +17,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Takes an existing object (with its children) out of the scene, as CreatePrefab.</summary>
-		public static void MakePrefab(GameObject go) { go.prefabRoot = true; }
-
 		/// <summary>One frame: Start for new scripts, fixed steps (FixedUpdate then physics) as the scaled time holds,
-		/// mouse messages, Update, due Invokes, coroutines, LateUpdate, deferred Destroys, then pending level loads.</summary>
+		/// mouse messages, Update, due Invokes, LateUpdate, deferred Destroys, then pending level loads.</summary>
 		public static void Step(float deltaTime = 1f / 60f) { World.Step(deltaTime); }
 
 		public static void Run(int frames, float dt = 1f / 60f)
@@ -45,8 +42,6 @@ namespace UnityEngine
 
 		/// <summary>True once the game called Application.Quit.</summary>
 		public static bool QuitRequested { get { return Application.quit; } }
-
-		public static void SetResourcesFolder(string path) { Resources.SetRoot(path); }
 
 		/// <summary>Clears the world: every object (kept ones and prefabs too) destroyed at once without messages,
 		/// scenes, invokes, pending loads and destroys forgotten; Time, Input, Screen, Application, Physics and PlayerPrefs' memory back to their defaults.</summary>

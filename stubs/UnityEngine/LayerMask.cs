@@ -6,8 +6,6 @@ namespace UnityEngine
 	{
 		static System.Collections.Generic.List<string> layers = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 
-		public int value;
-
 		public static string LayerToName(int layer)
 		{
 			return layer >= 0 && layer < layers.Count ? layers[layer] : "";

@@ -7,19 +7,17 @@ namespace UnityEngine
 	{
 		internal Renderer owner;
 
-		public Shader shader;
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset = Vector2.zero;
 		public Vector2 mainTextureScale = Vector2.one;
 
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 
-		/// <summary>A copy of source (same name, shader, colour and texture settings).</summary>
+		/// <summary>A copy of source (same name, colour and texture settings).</summary>
 		public Material(Material source)
 		{
 			name = source.name;
-			shader = source.shader;
 			color = source.color;
 			mainTexture = source.mainTexture;
 			mainTextureOffset = source.mainTextureOffset;

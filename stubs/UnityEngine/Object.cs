@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		static bool Dead(Object o) { return (object)o == null || o.destroyed; }
 
 		public static bool operator ==(Object a, Object b)
@@ -45,10 +43,8 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj)
 		{
-			if (!Dead(obj)) World.DestroyNow(obj, true);
+			if (!Dead(obj)) World.DestroyNow(obj);
 		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
 		/// <summary>Keeps the object (its root, with all children) through Application.LoadLevel.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -57,18 +53,11 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.kept = true;
 		}
 
-		public static Object Instantiate(Object original) { return World.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return World.Instantiate(original, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)World.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Instantiate((Object)original, position, rotation);
+			return (T)World.Instantiate(original, true, position, rotation);
 		}
 
 		/// <summary>Active scene objects' components (or GameObjects) of that type; the array's element type is the type asked.</summary>
@@ -92,8 +81,6 @@ namespace UnityEngine
 			Object[] all = FindObjectsOfType(type);
 			return all.Length > 0 ? all[0] : null;
 		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 

@@ -5,26 +5,20 @@ namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		bool isEnabled = true;
 		List<float> lives = new List<float>();
 		float due;
 
-		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
-		public bool emit = true;
 		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f;
 		public int particleCount { get { return lives.Count; } }
 
-		/// <summary>Advances the system by deltaTime seconds: particles age and die, and while emit is on new ones
-		/// appear at minEmission to maxEmission a second, each living minEnergy to maxEnergy seconds.</summary>
+		/// <summary>Advances the system by deltaTime seconds: particles age and die, and new ones appear
+		/// at minEmission to maxEmission a second, each living minEnergy to maxEnergy seconds.</summary>
 		public void Simulate(float deltaTime)
 		{
 			for (int i = lives.Count - 1; i >= 0; i--)
 				if ((lives[i] -= deltaTime) <= 0f) lives.RemoveAt(i);
-			if (!emit) return;
 			for (due += Random.Range(minEmission, maxEmission) * deltaTime; due >= 1f; due--)
 				lives.Add(Random.Range(minEnergy, maxEnergy));
 		}
-		public void Emit() { }
-		public void ClearParticles() { lives.Clear(); }
 	}
 }

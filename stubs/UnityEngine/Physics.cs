@@ -130,7 +130,6 @@ namespace UnityEngine
 			// The normal points from b towards a: the way a leaves b.
 			Vector3 normal = Axis(axis, Get(min[i] + max[i], axis) < Get(min[j] + max[j], axis) ? -1f : 1f);
 			Rigidbody ra = bodies[i], rb = bodies[j];
-			Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
 			if (depth > 0f)
 			{
 				float share = Moves(ra) && Moves(rb) ? .5f : 1f;
@@ -140,8 +139,8 @@ namespace UnityEngine
 					Push(rb, -normal, depth * share, min, max, bodies);
 			}
 			Collider a = contact.key.a, b = contact.key.b;
-			contact.toA = new Collision(b, rb, new ContactPoint[] { new ContactPoint(point, normal, a, b) }, va - vb);
-			contact.toB = new Collision(a, ra, new ContactPoint[] { new ContactPoint(point, -normal, b, a) }, vb - va);
+			contact.toA = new Collision(b, rb, new ContactPoint[] { new ContactPoint(point) });
+			contact.toB = new Collision(a, ra, new ContactPoint[] { new ContactPoint(point) });
 			return true;
 		}
 

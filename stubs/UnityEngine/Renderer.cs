@@ -16,11 +16,7 @@ namespace UnityEngine
 			set { slots = slots.Length == 0 ? new Material[1] : (Material[])slots.Clone(); slots[0] = value; }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])slots.Clone(); }
-			set { slots = value == null ? new Material[0] : (Material[])value.Clone(); }
-		}
+		public Material[] sharedMaterials { get { return (Material[])slots.Clone(); } }
 
 		/// <summary>This renderer's own material: the first time it is read a copy of the shared one
 		/// replaces it, so changes touch this object only.</summary>
@@ -28,12 +24,6 @@ namespace UnityEngine
 		{
 			get { return slots.Length > 0 ? Own(0) : null; }
 			set { sharedMaterial = value; if (value != null) value.owner = this; }
-		}
-
-		public Material[] materials
-		{
-			get { Material[] r = new Material[slots.Length]; for (int i = 0; i < r.Length; i++) r[i] = Own(i); return r; }
-			set { sharedMaterials = value; foreach (Material m in slots) if (m != null) m.owner = this; }
 		}
 
 		Material Own(int i)

@@ -8,16 +8,6 @@ namespace UnityEngine
 	{
 		static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		internal static void SetRoot(string path)
-		{
-			root = path;
-		}
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		/// <summary>
 		/// A TextAsset for a text file, an AudioClip named after the file for audio; null when no
 		/// file of that name gives the type asked for.

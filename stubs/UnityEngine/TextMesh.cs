@@ -4,12 +4,10 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 }

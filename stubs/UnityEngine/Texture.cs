@@ -1,8 +1,8 @@
 // Stand-in for the engine's Texture and Texture2D: sizes and sampling settings only (no pixels).
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{

@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop: object registry, lifecycle, messages by reflection,
-// Invoke, coroutines, deferred Destroy, Instantiate and level loading. Driven by Host.
+// Invoke, deferred Destroy, Instantiate and level loading. Driven by Host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Pending> invokes = new List<Pending>();
-		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly object NoArg = new object();
 		internal static int deferWake;
@@ -28,8 +27,8 @@ namespace UnityEngine
 		{
 			internal MonoBehaviour target;
 			internal string method;
-			internal float due, rate;
-			internal Pending(MonoBehaviour target, string method, float due, float rate) { this.target = target; this.method = method; this.due = due; this.rate = rate; }
+			internal float due;
+			internal Pending(MonoBehaviour target, string method, float due) { this.target = target; this.method = method; this.due = due; }
 		}
 
 		// ---- frame ----
@@ -41,8 +40,6 @@ namespace UnityEngine
 			{
 				Input.BeginFrame();
 				Time.frameCount++;
-				Time.unscaledDeltaTime = dt;
-				Time.realtimeSinceStartup += dt;
 				float scaled = dt * Time.timeScale;
 				Time.time += scaled;
 				RunStarts();
@@ -60,13 +57,12 @@ namespace UnityEngine
 				Mouse();
 				ForEach("Update");
 				RunInvokes();
-				RunCoroutines();
 				ForEach("LateUpdate");
 				foreach (KeyValuePair<Object, float> d in destroys.ToArray())
 					if (d.Value <= Time.time + 1e-6f)
 					{
 						destroys.Remove(d);
-						DestroyNow(d.Key, true);
+						DestroyNow(d.Key);
 					}
 				while (loads.Count > 0)
 				{
@@ -129,37 +125,16 @@ namespace UnityEngine
 				if (!invokes.Contains(p)) continue;
 				if (p.target.destroyed) { invokes.Remove(p); continue; }
 				if (p.due > Time.time + 1e-6f) continue;
-				if (p.rate > 0f) p.due += p.rate; else invokes.Remove(p);
+				invokes.Remove(p);
 				MethodInfo mi = Lookup(p.target.GetType(), p.method, 0);
 				if (mi == null) Debug.LogWarning("Trying to Invoke method: " + p.target.GetType().Name + "." + p.method + " couldn't be called.");
 				else Run(mi, p.target, null);
 			}
 		}
 
-		static void RunCoroutines()
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-			{
-				if (c.done || c.owner.destroyed) { c.done = true; coroutines.Remove(c); continue; }
-				if (c.frame != Time.frameCount && c.owner.gameObject.Live) Resume(c);
-			}
-		}
-
-		internal static void Resume(Coroutine c)
-		{
-			if (c.waitUntil > Time.time + 1e-6f || (c.waitFor != null && !c.waitFor.done)) return;
-			c.frame = Time.frameCount;
-			c.waitFor = null;
-			if (!c.routine.MoveNext()) { c.done = true; coroutines.Remove(c); return; }
-			object y = c.routine.Current;
-			if (y is WaitForSeconds w) c.waitUntil = Time.time + w.seconds;
-			else if (y is Coroutine other) c.waitFor = other;
-			else if (y is IEnumerator nested) c.waitFor = c.owner.StartCoroutine(nested);
-		}
-
 		// ---- lifecycle and messages ----
 
-		/// <summary>Awake (then OnEnable when enabled) for the object's scripts not yet awake.</summary>
+		/// <summary>Awake for the object's scripts not yet awake.</summary>
 		internal static void Wake(GameObject go)
 		{
 			foreach (Component c in go.components.ToArray())
@@ -171,7 +146,6 @@ namespace UnityEngine
 			if (m.awoken || m.destroyed) return;
 			m.awoken = true;
 			Call(m, "Awake");
-			if (m.enabled && !m.destroyed) Call(m, "OnEnable");
 		}
 
 		static void WakeAll()
@@ -206,17 +180,15 @@ namespace UnityEngine
 			if (mi != null) Run(mi, m, null);
 		}
 
-		/// <summary>Calls the method; an exception thrown inside is rethrown as it was. A returned IEnumerator runs as a coroutine.</summary>
+		/// <summary>Calls the method; an exception thrown inside is rethrown as it was.</summary>
 		static void Run(MethodInfo mi, MonoBehaviour target, object[] args)
 		{
-			object result;
-			try { result = mi.Invoke(target, args); }
+			try { mi.Invoke(target, args); }
 			catch (TargetInvocationException e)
 			{
 				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 				throw;
 			}
-			if (result is IEnumerator routine) target.StartCoroutine(routine);
 		}
 
 		/// <summary>SendMessage/BroadcastMessage: the method on every script of the object (and its active children when broadcasting).
@@ -271,36 +243,19 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj, float t) { destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
 
-		internal static void DestroyNow(Object obj, bool messages)
+		internal static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed) return;
 			if (obj is GameObject go)
 			{
-				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject, messages);
-				bool live = go.Live;
-				foreach (Component c in go.components.ToArray())
-				{
-					if (messages && live && c is MonoBehaviour m && m.awoken && !m.destroyed)
-					{
-						if (m.enabled) Call(m, "OnDisable");
-						Call(m, "OnDestroy");
-					}
-					c.destroyed = true;
-				}
+				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+				foreach (Component c in go.components.ToArray()) c.destroyed = true;
 				Transform p = go.transform.parent;
 				if (p != null) p.children.Remove(go.transform);
 				objects.Remove(go);
 			}
 			else if (obj is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
-			else if (obj is Component comp)
-			{
-				if (messages && comp is MonoBehaviour m && m.awoken && comp.go.Live)
-				{
-					if (m.enabled) Call(m, "OnDisable");
-					Call(m, "OnDestroy");
-				}
-				comp.go.components.Remove(comp);
-			}
+			else if (obj is Component comp) comp.go.components.Remove(comp);
 			obj.destroyed = true;
 		}
 
@@ -429,9 +384,8 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (GameObject go in objects.ToArray())
-					if (!go.destroyed && go.transform.parent == null && !go.kept && go.InScene) DestroyNow(go, true);
+					if (!go.destroyed && go.transform.parent == null && !go.kept && go.InScene) DestroyNow(go);
 				Application.loadedLevelName = name;
-				Time.levelLoadTime = Time.time;
 			}
 			Action builder;
 			if (!scenes.TryGetValue(name, out builder)) return;
@@ -450,8 +404,6 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			invokes.Clear();
-			foreach (Coroutine c in coroutines) c.done = true;
-			coroutines.Clear();
 			scenes.Clear();
 			destroys.Clear();
 			loads.Clear();
