@@ -9,7 +9,8 @@ public class LoadManager : MonoBehaviour
 {
 	private static LoadManager m_instance;
 
-	private int m_queueFrame;
+	private int m_navigationFrame;
+	private int m_overlayFrame;
 	private string m_nextScene;
 	private bool m_loading = false;
 	private bool m_loaded = false;
@@ -42,7 +43,7 @@ public class LoadManager : MonoBehaviour
 	public void QueueNavigation(string scene)
 	{
 		m_nextScene = scene;
-		m_queueFrame = Time.frameCount;
+		m_navigationFrame = Time.frameCount;
 	}
 
 	/// <summary>
@@ -65,7 +66,7 @@ public class LoadManager : MonoBehaviour
 	{
 		m_overlayQueued = true;
 		m_nextOverlay = scene;
-		m_queueFrame = Time.frameCount;
+		m_overlayFrame = Time.frameCount;
 	}
 
 	public void Update()
@@ -89,10 +90,7 @@ public class LoadManager : MonoBehaviour
 		}
 
 		// Requests wait for the frame after the one that made them.
-		if(Time.frameCount == m_queueFrame)
-			return;
-
-		if(m_nextScene != null)
+		if(m_nextScene != null && Time.frameCount != m_navigationFrame)
 		{
 			Application.LoadLevel(m_nextScene);
 			m_nextScene = null;
@@ -100,7 +98,7 @@ public class LoadManager : MonoBehaviour
 			m_overlayObjects.Clear();
 		}
 
-		if(m_overlayQueued)
+		if(m_overlayQueued && Time.frameCount != m_overlayFrame)
 		{
 			m_overlayQueued = false;
 

@@ -19,7 +19,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		internal float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		/// <summary>Screen pixels from (0,0) bottom-left; z is the distance along the camera's forward.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
@@ -61,11 +61,24 @@ namespace UnityEngine
 			}
 		}
 
+		static Resolution? pending;
+		static bool pendingFullScreen;
+
+		/// <summary>Called during a frame, the switch happens when the frame is finished, as the engine documents.</summary>
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
+			pending = new Resolution { width = width, height = height };
+			pendingFullScreen = fullscreen;
+			if (!World.inFrame) EndFrame();
+		}
+
+		internal static void EndFrame()
+		{
+			if (pending == null) return;
+			width = pending.Value.width;
+			height = pending.Value.height;
+			fullScreen = pendingFullScreen;
+			pending = null;
 		}
 
 		internal static void Reset() { SetResolution(1024, 768, false); }

@@ -70,6 +70,7 @@ namespace UnityEngine
 					loads.RemoveAt(0);
 					Load(l.Key, l.Value);
 				}
+				Screen.EndFrame();
 			}
 			finally { inFrame = false; }
 		}
