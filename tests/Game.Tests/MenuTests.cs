@@ -23,25 +23,8 @@ public class MenuTests : TestWorld
 	static MusicController Managers(bool temporary = true)
 	{
 		KeyboardControls.LoadKeyboardSetup();
-		GameObject m = new GameObject("GameManager");
-		m.AddComponent<GameManager>().temporaryGameManager = temporary;
-		m.AddComponent<LoadManager>();
-		m.AddComponent<EventSystem>();
-		m.AddComponent<SoundManager>();
-		m.AddComponent<VFXEventManager>();
-		m.AddComponent<Localization>();
-		MusicController music = new GameObject("Music").AddComponent<MusicController>();
-		music.musicTrackList = new[] { Track(MusicController.MusicTrackEvent.MainMenuTrack, "Menu"), Track(MusicController.MusicTrackEvent.SpringTrack, "Spring") };
-		Host.Step();
-		return music;
-	}
-
-	static MusicController.MusicTrack Track(MusicController.MusicTrackEvent e, string clip)
-	{
-		MusicController.MusicTrack t = new MusicController.MusicTrack();
-		t.musicEvent = e;
-		t.musicClipName = clip;
-		return t;
+		MakeManagers(temporary).gameObject.AddComponent<Localization>();
+		return Music(MusicController.MusicTrackEvent.MainMenuTrack, "Menu", MusicController.MusicTrackEvent.SpringTrack, "Spring");
 	}
 
 	/// <summary>Buttons of a screen in rows of six at local height y under parent, sending to screen.</summary>

@@ -23,29 +23,6 @@ public class StartupTests : TestWorld
 		public void Update() { if(scene != null) LoadManager.Instance.QueueNavigation(scene); scene = null; }
 	}
 
-	/// <summary>The persistent managers, as the game-manager prefab holds them.</summary>
-	static GameManager Managers()
-	{
-		GameObject go = new GameObject("GameManager");
-		GameManager game = go.AddComponent<GameManager>();
-		game.temporaryGameManager = false;
-		go.AddComponent<LoadManager>();
-		go.AddComponent<EventSystem>();
-		go.AddComponent<SoundManager>();
-		return game;
-	}
-
-	/// <summary>A music object listing (event, clip name) pairs, started.</summary>
-	static MusicController Music(params object[] list)
-	{
-		MusicController music = new GameObject("Music").AddComponent<MusicController>();
-		music.musicTrackList = new MusicController.MusicTrack[list.Length / 2];
-		for(int i = 0; i < list.Length; i += 2)
-			music.musicTrackList[i / 2] = new MusicController.MusicTrack { musicEvent = (Track)list[i], musicClipName = (string)list[i + 1] };
-		Host.Step();
-		return music;
-	}
-
 	static TextMesh Text(string key, int lineLength)
 	{
 		GameObject go = new GameObject(key);
@@ -158,7 +135,7 @@ public class StartupTests : TestWorld
 	[Fact]
 	public void TitleScreen_GoesToMainMenuWhenItsTransitionEndsAndPlaysMenuTrack()
 	{
-		Managers();
+		MakeManagers();
 		MusicController music = Music(Track.MainMenuTrack, "Menu");
 		Host.RegisterScene("Title", () => new GameObject("Title").AddComponent<TitleScreen>());
 		LoadManager.Instance.QueueNavigation("Title");
@@ -230,7 +207,7 @@ public class StartupTests : TestWorld
 	[Fact]
 	public void Music_ChangesTracksTogglesMufflesAndFollowsTheLevel()
 	{
-		GameManager game = Managers();
+		GameManager game = MakeManagers();
 		MusicController music = Music(Track.MainMenuTrack, "Menu", Track.SpringTrack, "Spring", Track.SpringTrack, "Menu");
 		AudioSource audio = music.GetComponent<AudioSource>();
 		music.ChangeTrack("Menu");
@@ -279,7 +256,7 @@ public class StartupTests : TestWorld
 	[Fact]
 	public void Sound_PostedEventPlaysItsNodeWithFadeWhileSoundIsOn()
 	{
-		SoundManager sound = Managers().GetComponent<SoundManager>();
+		SoundManager sound = MakeManagers().GetComponent<SoundManager>();
 		AudioNode node = Sound(sound, "Jump", AudioNode.Fade.In, 0.5f).audioNode;
 		Post("Jump");
 		AudioSource audio = node.AudioPlayer;
@@ -300,7 +277,7 @@ public class StartupTests : TestWorld
 	[Fact]
 	public void Sound_FadeOutGlobalVolumeCapAndLoopingNode()
 	{
-		SoundManager sound = Managers().GetComponent<SoundManager>();
+		SoundManager sound = MakeManagers().GetComponent<SoundManager>();
 		sound.GlobalVolume = 0.3f;
 		AudioNode fadeOut = Sound(sound, "Door", AudioNode.Fade.Out, 1f).audioNode;
 		AudioNode capped = Sound(sound, "Hum", AudioNode.Fade.None, 1f, true).audioNode;
@@ -317,7 +294,7 @@ public class StartupTests : TestWorld
 	[Fact]
 	public void Events_ReachEveryLiveReceiverAfterTheirDelay()
 	{
-		Managers();
+		MakeManagers();
 		Receiver first = new GameObject("First").AddComponent<Receiver>(), second = new GameObject("Second").AddComponent<Receiver>();
 		EventSystem.Instance.AddEventRecieverFunction(first.Ping, true);
 		EventSystem.Instance.AddEventRecieverFunction(first.Ping, true);
@@ -381,7 +358,7 @@ public class StartupTests : TestWorld
 	public void Navigation_LoadsNextFrameReloadsLevelsAndLayersOverlays()
 	{
 		Caller caller = new GameObject("Caller").AddComponent<Caller>();
-		GameManager game = Managers();
+		GameManager game = MakeManagers();
 		int builds = 0;
 		Host.RegisterScene("Spring01", () => { builds++; new GameObject("Level"); });
 		Host.RegisterScene("PauseScreen", () => new GameObject("Pause"));

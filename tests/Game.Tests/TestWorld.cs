@@ -52,6 +52,30 @@ public abstract class TestWorld : IDisposable
 		return camera;
 	}
 
+	/// <summary>The persistent managers, as the game-manager prefab holds them.</summary>
+	protected static GameManager MakeManagers(bool temporary = false)
+	{
+		GameObject go = new GameObject("GameManager");
+		GameManager game = go.AddComponent<GameManager>();
+		game.temporaryGameManager = temporary;
+		go.AddComponent<LoadManager>();
+		go.AddComponent<EventSystem>();
+		go.AddComponent<SoundManager>();
+		go.AddComponent<VFXEventManager>();
+		return game;
+	}
+
+	/// <summary>A music object listing (event, clip name) pairs, started by one frame.</summary>
+	protected static MusicController Music(params object[] list)
+	{
+		MusicController music = new GameObject("Music").AddComponent<MusicController>();
+		music.musicTrackList = new MusicController.MusicTrack[list.Length / 2];
+		for(int i = 0; i < list.Length; i += 2)
+			music.musicTrackList[i / 2] = new MusicController.MusicTrack { musicEvent = (MusicController.MusicTrackEvent)list[i], musicClipName = (string)list[i + 1] };
+		Host.Step();
+		return music;
+	}
+
 	/// <summary>Holds a key for one frame, then releases it for another.</summary>
 	protected static void Press(KeyCode key)
 	{
