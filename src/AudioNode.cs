@@ -156,7 +156,7 @@ public class AudioNode
 				break;
 				
 				case Fade.Out:
-				m_desiredVolume = Mathf.Clamp(m_soundManager.GlobalVolume, 0, m_maxVolume);
+				m_audioPlayer.volume = m_desiredVolume = Mathf.Clamp(m_soundManager.GlobalVolume, 0, m_maxVolume);
 				m_desiredVolume = 0;
 				break;
 			}

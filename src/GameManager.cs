@@ -69,8 +69,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called by LoadManager once a navigated scene has loaded; a level scene starts a fresh
-	/// session and plays its world's music.
+	/// Called by LoadManager as a navigated scene's load is issued, before its scripts start; a level
+	/// scene starts a fresh session and plays its world's music.
 	/// </summary>
 	public void OnSceneLoaded(string scene)
 	{

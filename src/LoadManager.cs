@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Persistent scene loader: navigation and overlays are queued and done in the next Update; once a
-/// navigated scene has loaded, GameManager is told and "TransitionScreenEnd" is posted.
+/// Persistent scene loader: navigation and overlays are queued and done in the next Update; GameManager
+/// is told of a navigated scene as its load is issued, and "TransitionScreenEnd" is posted once it is up.
 /// </summary>
 public class LoadManager : MonoBehaviour
 {
@@ -76,7 +76,6 @@ public class LoadManager : MonoBehaviour
 		{
 			m_loading = false;
 			m_loaded = true;
-			GameManager.Instance.OnSceneLoaded(Application.loadedLevelName);
 		}
 
 		if(m_rootsBeforeOverlay != null)
@@ -93,6 +92,7 @@ public class LoadManager : MonoBehaviour
 		if(m_nextScene != null && Time.frameCount != m_navigationFrame)
 		{
 			Application.LoadLevel(m_nextScene);
+			GameManager.Instance.OnSceneLoaded(m_nextScene);
 			m_nextScene = null;
 			m_loading = true;
 			m_overlayObjects.Clear();

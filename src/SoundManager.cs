@@ -14,6 +14,8 @@ public class SoundManager : MonoBehaviour
 		// Clip name under Resources/Audio/
 		public string clipName;
 		public AudioNode audioNode = new AudioNode();
+		// Taken at the first firing: the node clears its own fade once a fade ends.
+		[System.NonSerialized] public AudioNode.Fade configuredFade;
 	}
 
 	public List<SoundEvent> soundEventList = new List<SoundEvent>();
@@ -82,7 +84,9 @@ public class SoundManager : MonoBehaviour
 					node.AudioObject = new GameObject("Sound_" + soundEvent.eventID);
 					node.AudioObject.transform.parent = transform;
 					node.AudioPlayer = node.AudioObject.AddComponent<AudioSource>();
+					soundEvent.configuredFade = node.fadeSetting;
 				}
+				node.fadeSetting = soundEvent.configuredFade;
 				node.SoundManager = this;
 				node.AudioPlayer.clip = Resources.Load("Audio/" + soundEvent.clipName, typeof(AudioClip)) as AudioClip;
 				node.Play();

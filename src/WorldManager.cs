@@ -93,6 +93,9 @@ public class WorldManager : MonoBehaviour
 
 		isRotating = true;
 
+		RigidbodyController.Gravity playerGravity = player.GetComponent<RigidbodyController>().gravityController;
+		Vector3 playerGravityBefore = playerGravity.GetGravityDirectionV();
+
 		foreach(Platform platform in constantPlatforms)
 		{
 			if(platform != null)
@@ -108,7 +111,8 @@ public class WorldManager : MonoBehaviour
 			}
 		}
 
-		// The player's gravity is immune to the change above, so he eases into it and ends the turn.
+		// The player eases from his old gravity into the new one, and his turn ends the world's.
+		playerGravity.SetGravityDirectionV(playerGravityBefore);
 		player.SendMessage("RotateRigidbody");
 	}
 

@@ -146,6 +146,7 @@ public class GameplayTests : TestWorld
 		GameObject player = BuildLevel(Vector3.zero, () =>
 		{
 			box = AddBody(new Vector3(5f, 3f, 0f));
+			AddGround(new Vector3(0f, 6f, 0f), new Vector3(20f, 1f, 4f), "Ceiling");
 			up = MakeBox("Spot", new Vector3(5f, 1f, 0f), Vector3.one, true).AddComponent<GravitySpot>();
 			up.gravityDirectionChange = SimpleDirection.Up;
 			playerOnly = MakeBox("PlayerSpot", new Vector3(-5f, 1f, 0f), Vector3.one, true).AddComponent<GravitySpot>();
@@ -173,11 +174,14 @@ public class GameplayTests : TestWorld
 		Assert.True(inactive.isActive && inactive.rigidbody == null);
 
 		RigidbodyController.Gravity gravity = player.GetComponent<RigidbodyController>().gravityController;
+		playerOnly.gravityDirectionChange = SimpleDirection.Up;
 		playerOnly.Activate(player);
-		Assert.Equal(SimpleDirection.Right, gravity.GetGravityDirectionE());
+		Assert.Equal(Vector3.up, gravity.GetGravityDirectionV());
+		Host.Run(120);
+		Assert.InRange(player.transform.position.y, 3.5f, 5f);
 		player.GetComponent<PlayerController>().Kill();
-		up.Activate(player);
-		Assert.Equal(SimpleDirection.Right, gravity.GetGravityDirectionE());
+		inactive.Activate(player);
+		Assert.Equal(Vector3.up, gravity.GetGravityDirectionV());
 	}
 
 	[Fact]

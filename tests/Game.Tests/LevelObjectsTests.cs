@@ -222,6 +222,16 @@ public class LevelObjectsTests : TestWorld
 	}
 
 	[Fact]
+	public void Apples_TakenInALevelsFirstStepCount()
+	{
+		BuildLevel(Vector3.zero, () => MakeBox("Apple", Vector3.zero, Vector3.one, true).AddComponent<ApplePickup>());
+		Host.Step();
+		LoadManager.Instance.ReloadLevel();
+		Host.Run(2);
+		Assert.Equal(1, GameManager.Instance.session.appleCount);
+	}
+
+	[Fact]
 	public void Hazards_KillVolumes()
 	{
 		GameObject box = null;

@@ -268,6 +268,8 @@ public class StartupTests : TestWorld
 		Assert.Equal(0.5f, audio.volume, 4);
 		Host.Run(3, 0.125f);
 		Assert.False(node.IsUpdating);
+		Post("Jump");
+		Assert.Equal(0f, audio.volume);
 
 		sound.Toggle();
 		Post("Jump");
@@ -288,6 +290,10 @@ public class StartupTests : TestWorld
 		Assert.Equal(0f, fadeOut.AudioPlayer.volume, 4);
 		Host.Run(5, 0.125f);
 		Assert.False(fadeOut.IsUpdating);
+		Post("Door");
+		Assert.Equal(0.3f, fadeOut.AudioPlayer.volume, 4);
+		Host.Run(5, 0.125f);
+		Assert.Equal(0f, fadeOut.AudioPlayer.volume, 4);
 		Assert.True(capped.IsUpdating && capped.AudioPlayer.isPlaying);
 	}
 

@@ -133,15 +133,15 @@ public abstract class TestWorld : IDisposable
 		return MakeBox(name, position, size);
 	}
 
-	/// <summary>The player as a level holds him: capsule 2 high, rigidbody, RigidbodyController whose gravity
-	/// eases into world turns, PlayerController and an animated sprite child.</summary>
+	/// <summary>The player as a level holds him: capsule 2 high, rigidbody, RigidbodyController,
+	/// PlayerController and an animated sprite child.</summary>
 	protected static GameObject MakePlayer(Vector3 position)
 	{
 		GameObject player = Make("Player", position);
 		player.tag = "Player";
 		player.AddComponent<CapsuleCollider>();
 		player.AddComponent<Rigidbody>();
-		player.AddComponent<RigidbodyController>().gravityController.immuneToChange = true;
+		player.AddComponent<RigidbodyController>();
 		GameObject sprite = Make("Sprite", position, player.transform);
 		sprite.AddComponent<SpriteObject>();
 		sprite.AddComponent<AnimationController>();
