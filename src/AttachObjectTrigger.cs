@@ -100,6 +100,7 @@ public class AttachObjectTrigger: MonoBehaviour
         {
             attachments.Remove(go);
         }
+        removeList.Clear();
     }
 
 

@@ -181,7 +181,7 @@ public class AudioNode
 			if(v > m_maxVolume)
 				v = m_maxVolume;
 
-			m_audioPlayer.volume = v;
+			m_audioPlayer.volume = m_volume = m_desiredVolume = v;
 			m_initialVolume = v;
 		}
 	}

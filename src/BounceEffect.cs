@@ -44,6 +44,7 @@ public class BounceEffect : MonoBehaviour {
 			// rest position and restarts the cooldown.
 			if (yDisplacement < 0.0f)
 			{
+				transform.localPosition = originalPosition;
 				timer = 0.0f;
 				bounceCooldownTimer = 0.0f;
 			}

@@ -44,7 +44,10 @@ public class DebugText : MonoBehaviour
 	{
 		// Static text is cleared every frame, so LogStatic must be called each frame to stay
 		// visible.
-		m_staticText.text = string.Empty;
+		if (m_staticText != null)
+		{
+			m_staticText.text = string.Empty;
+		}
 
 		FrameRateUpdate();
 
@@ -80,6 +83,11 @@ public class DebugText : MonoBehaviour
 
 	private void DynamicDebugTextBlockUpdate()
 	{
+		if (m_dynamicText == null)
+		{
+			return;
+		}
+
 		m_dynamicText.text = string.Empty;
 
 		foreach (string dynamicLine in m_dynamicTextArray)

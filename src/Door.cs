@@ -161,7 +161,8 @@ public class Door : WorldObject {
     {
         currentActiveCount--;
 
-        if(currentActiveCount < requiredActiveCount && permanentMove == false)
+        // Only a door that is opening or open turns back; a closed or closing one stays on its way.
+        if(currentActiveCount < requiredActiveCount && permanentMove == false && (currentState == MoveState.MoveForward || currentState == MoveState.Pause))
         {
             currentState = MoveState.MoveBack;
             timer = isMoving == false ? 0.0f : movementTime-timer;

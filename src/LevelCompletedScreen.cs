@@ -93,10 +93,10 @@ public class LevelCompletedScreen : ScreenManager {
 		}
 		
 		// After the loop invokeTime equals the apple count; one more step leaves a gap, so with 3
-		// apples the highscore appears at 4 * 0.5 = 2 seconds.
+		// apples and 0.5 the highscore appears at 4 * 0.5 = 2 seconds.
 		invokeTime++;
 		
-		Invoke ("DisplayHighscore", invokeTime * 0.5f);
+		Invoke ("DisplayHighscore", invokeTime * moveAppleDelay);
 	}
 
 	/// <summary>

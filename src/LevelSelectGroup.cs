@@ -49,9 +49,9 @@ public class LevelSelectGroup : MonoBehaviour {
 				// across pages starting at 1.
 				int buttonId = screenContext.GetButtonId();
 				// Stops once ids pass the world's level count, which leaves the last page only
-				// partly filled.
+				// partly filled; its buttons are still linked below.
 				if (buttonId > gameManager.GetLevelCount(gameManager.session.selectedWorld)) {
-					return;
+					break;
 				}
 
 				GameObject levelSelectButtonObj = GameObject.Instantiate(levelSelectButtonPrefab) as GameObject;
@@ -74,6 +74,9 @@ public class LevelSelectGroup : MonoBehaviour {
 				// Buttons are stored row by row, so index = column + row * columns; with 4
 				// columns, row 1 column 2 is index 6.
 				int index = columns + rows * numberOfColumns;
+				if (index >= levelSelectButtons.Count) {
+					break;
+				}
 				LevelSelectButton button = levelSelectButtons[index];
 				if (rows > 0) {
 					button.buttonMap.m_up = GetLevelSelectButton(columns, rows - 1);
@@ -115,10 +118,10 @@ public class LevelSelectGroup : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// No bounds check, unlike the index overload.
+	/// Null where a partly filled page has no button, as the index overload.
 	/// </summary>
 	public GameObject GetLevelSelectButton(int x, int y) {
-		return levelSelectButtons[x + y * numberOfColumns].gameObject;
+		return GetLevelSelectButton(x + y * numberOfColumns);
 	}
 
 	/// <summary>

@@ -108,7 +108,8 @@ public class LevelSelectScreen : ScreenManager {
 		ScreenManager.gameManager.GetPlayerProgress(out highscore, out score);
 
 		//Load all levels for the world
-		int numGroups = ScreenManager.gameManager.GetLevelCount(ScreenManager.gameManager.session.selectedWorld) / (rowCount * columnCount);
+		// Rounds up, so levels past the last full page get a page of their own.
+		int numGroups = (ScreenManager.gameManager.GetLevelCount(ScreenManager.gameManager.session.selectedWorld) + rowCount * columnCount - 1) / (rowCount * columnCount);
 		if (numGroups <= 0) {
 			numGroups++;
 		}

@@ -43,7 +43,7 @@ public class MainMenuScreen : ScreenManager
 			{
 				Debug.Log( "<!> All levels unlocked" );
 				int total = gameManager.GetWorldCount();
-				// The loop uses <= so it also visits index total, one past the count of worlds.
+				// Worlds are numbered from 1, so the loop uses <= to reach world total; index 0 has no levels.
 				for( int index = 0; index <= total; ++index )
 				{
 					int totalLevels = gameManager.GetLevelCount(index);

@@ -89,7 +89,7 @@ public class NextLevelTriggerEvent : WorldObject
                     triggered = true;
 
                     //fling the rope
-                    GameObject pivotObject = transform.Find("Pivot").gameObject;
+                    Transform pivotObject = transform.Find("Pivot");
                     // Stops the rope swing and resets its orientation so it stays still for the
                     // rest of the scene.
                     if (pivotObject != null)
@@ -141,7 +141,7 @@ public class NextLevelTriggerEvent : WorldObject
                     triggered = true;
 
                     //fling the rope
-                    GameObject pivotObject = transform.Find("Pivot").gameObject;
+                    Transform pivotObject = transform.Find("Pivot");
                     if (pivotObject != null)
                     {
                         SwingEffect pivotSwingEffect = pivotObject.GetComponent<SwingEffect>();

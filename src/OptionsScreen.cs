@@ -187,8 +187,7 @@ public class OptionsScreen : ScreenManager
 		m_currentResolutionIndex = index;
 		UpdateCurrentResolutionText(m_currentResolutionIndex);
 		
-		// The full-screen state has not changed yet when the label below is set, so it reads the
-		// old Screen.fullScreen value.
+		// The screen switches at the end of the frame, so the label below follows the requested mode.
 		Screen.SetResolution( Screen.resolutions[m_currentResolutionIndex].width,
 		                     Screen.resolutions[m_currentResolutionIndex].height, fullScreen );
 		
@@ -198,7 +197,7 @@ public class OptionsScreen : ScreenManager
 
 		gameManager.QueueGameSave();
 
-		m_windowedModeText.text = Localization.Instance.GetText( !Screen.fullScreen ? 
+		m_windowedModeText.text = Localization.Instance.GetText( !fullScreen ? 
 		                                                        "HEADER_SET_FULL_SCREEN_MODE" : "HEADER_SET_WINDOWED_MODE" );
 	}
 

@@ -55,8 +55,8 @@ public class Platform_Moving : Platform_BaseClass
         {
             if (moveOnce)
             {
-                // A one-way platform stops at the last lerp step short of travelTime and is not
-                // snapped onto the end.
+                // A one-way platform is placed on its end and stops there.
+                gObject.transform.position = finalPosition;
                 isEnabled = false; //Disable Movement
             }
             else

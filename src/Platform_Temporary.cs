@@ -43,7 +43,7 @@ public class Platform_Temporary : Platform_BaseClass
 
     public void Reset()
     {
-        // Clears only the trigger flag; the elapsed life time is kept.
         triggered = false;
+        lifeTimer = 0.0f;
     }
 }

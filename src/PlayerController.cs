@@ -487,9 +487,9 @@ public class PlayerController : WorldObject
                 collisionData.Ground = null;
             }
 
-            if (groundColliders.Contains(collisionObj) == false)
+            if (groundColliders.Contains(collisionObj) == true)
             {
-                groundColliders.Add(collisionObj);
+                groundColliders.Remove(collisionObj);
             }
         }
         else if (Vector3.Dot(d, -transform.right) >= 0.9f)
@@ -517,6 +517,10 @@ public class PlayerController : WorldObject
         collisionData.Ground = null;
 
         collisionData.Right = false;
+        collisionData.RightSide = null;
+
+        collisionData.Left = false;
+        collisionData.LeftSide = null;
 
         groundColliders.Clear();
     }
@@ -542,7 +546,7 @@ public class PlayerController : WorldObject
                 // screen. Left and right are swapped here so input still matches screen direction.
                 float dot = Vector3.Dot(transform.up, -Camera.main.transform.up);
 
-                if (dot >= 1.0f)
+                if (dot >= 0.9f)
                 {
                     if (rightButton)
                     {
@@ -640,7 +644,7 @@ public class PlayerController : WorldObject
 
         if(frameMovement.sqrMagnitude < constantMovementVelocity.sqrMagnitude)
         {
-            Vector3.ClampMagnitude(constantMovementVelocity, frameMovement.magnitude);
+            constantMovementVelocity = Vector3.ClampMagnitude(constantMovementVelocity, frameMovement.magnitude);
         }
 
         // No movement force is added while the world rotates.

@@ -78,10 +78,10 @@ public class PrefabSwap : MonoBehaviour {
 			GameObject newObject = Instantiate(prefab) as GameObject;
 			newObject.layer = objectToSwap.layer;
 			newObject.tag   = objectToSwap.tag;
+			newObject.transform.parent = objectToSwap.transform.parent;
 			newObject.transform.position = objectToSwap.transform.position;
 			newObject.transform.eulerAngles = objectToSwap.transform.eulerAngles;
 			newObject.transform.localScale = objectToSwap.transform.localScale;
-			newObject.transform.parent = objectToSwap.transform.parent;
 
 			// Destroys at once, as deferred destroy does not run in edit mode.
 			DestroyImmediate(objectToSwap);
@@ -90,16 +90,17 @@ public class PrefabSwap : MonoBehaviour {
 
 	public bool IsUsingMappedMaterialReference(SeasonData swapData, Renderer renderTarget)
 	{
-		string	renderTargetName = string.Empty;
+		string	renderTargetName = null;
 		string	renderSpringName = string.Empty;
 		string	renderSummerName = string.Empty;
 		string	renderFallName = string.Empty;
 		string	renderWinterName = string.Empty;
 
 
-        if (renderTarget)
+        // A renderer with no material, or one destroyed by an earlier swap, keeps a null name and
+        // matches nothing, not even an unassigned season's empty name.
+        if (renderTarget && renderTarget.sharedMaterial)
         {
-			// Renderers on an unassigned season match on an empty name as well.
 			renderTargetName = renderTarget.sharedMaterial.name;
         }
 

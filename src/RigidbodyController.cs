@@ -65,6 +65,11 @@ public class RigidbodyController : MonoBehaviour
 
 			Vector3 desiredDirection = Utility.WorldDirectionToVector(gravityDirection);
 
+			// An inverted body stores the negated vector: it is turned back before the lerp and
+			// inverted again after it, so it settles on the inverted target.
+			if(inverted)
+				vectorGravityDirection = -vectorGravityDirection;
+
 			vectorGravityDirection = Vector3.Lerp(vectorGravityDirection, desiredDirection, Time.deltaTime * smoothing);
 
 			if(Mathf.Abs(vectorGravityDirection.x - desiredDirection.x) < 0.1 && Mathf.Abs (vectorGravityDirection.y - desiredDirection.y) < 0.1 && Mathf.Abs(vectorGravityDirection.z - desiredDirection.z) < 0.1)
@@ -73,8 +78,6 @@ public class RigidbodyController : MonoBehaviour
 				ret = true;
 			}
 
-			// Inversion is applied after the lerp, so an inverted body's stored vector flips sign
-			// every call; the lerp then starts from the flipped value.
 			if(inverted)
 				vectorGravityDirection = -vectorGravityDirection;
 

@@ -105,7 +105,8 @@ public class UIElementFader : MonoBehaviour
         if (m_spriteReference.opacity != m_finalOpacity)
         {
             m_fadeTimer += Time.deltaTime;
-            if (m_fadeTimer < m_fadeTime)
+            // The frame that passes m_fadeTime still runs, and the clamped lerp sets the final opacity.
+            if (m_fadeTimer - Time.deltaTime < m_fadeTime)
             {
                 float opacity = m_spriteReference.opacity;
                 // Example: 0.25 s into a 0.5 s fade from 1 to 0.3 gives 0.65.

@@ -80,9 +80,9 @@ public class WorldWrapper : MonoBehaviour {
 			float movementRange = 0.0f;
 			float heightRange = 0.0f;
 			
-			// Width and height swap when the wrapper's up is not exactly world up, which allows
-			// for a 90-degree world rotation.
-			if(Mathf.Abs(Vector3.Dot(transform.up, Vector3.up)) >= 1.0f)
+			// Width and height swap when the wrapper's up is turned away from world up, which
+			// allows for a 90-degree world rotation.
+			if(Mathf.Abs(Vector3.Dot(transform.up, Vector3.up)) >= 0.9f)
 			{
 				movementRange = m_Width * 0.5f;
 				heightRange = m_Height * 0.5f;
