@@ -131,15 +131,19 @@ public class EngineScriptsTests : TestWorld
 		GameObject spring = Host.CreatePrefab("SpringRock"), winter = Host.CreatePrefab("WinterRock");
 		With<MeshRenderer>(spring).sharedMaterial = Named("Spring");
 		With<MeshRenderer>(winter).sharedMaterial = Named("Winter");
+		With<MeshRenderer>(Make("Bare", Vector3.zero));
 		GameObject props = Make("Props", new Vector3(1, 1, 0));
+		props.transform.localScale = new Vector3(2, 2, 2);
 		GameObject rock = Make("Rock", new Vector3(4, 2, 0), props.transform);
 		With<MeshRenderer>(rock).sharedMaterial = Named("Spring");
+		With<MeshRenderer>(Make("Moss", rock.transform.position, rock.transform)).sharedMaterial = Named("Spring");
 		rock.layer = 9;
 		rock.tag = "Box";
 		rock.transform.eulerAngles = new Vector3(0, 0, 30);
 		rock.transform.localScale = new Vector3(2, 3, 1);
 		PrefabSwap swap = With<PrefabSwap>(Make("Swapper", Vector3.zero));
-		swap.swapDictionary = new[] { new PrefabSwap.SeasonData { spring = spring, winter = winter } };
+		// A second set with the same material and unassigned seasons: the dead rock and its moss match nothing.
+		swap.swapDictionary = new[] { new PrefabSwap.SeasonData { spring = spring, winter = winter }, new PrefabSwap.SeasonData { spring = spring, winter = winter } };
 		swap.swapTo = PrefabSwap.SeasonState.Winter;
 		swap.swap = true;
 		Host.Step();
@@ -147,7 +151,7 @@ public class EngineScriptsTests : TestWorld
 		Assert.False(swap.swap);
 		Assert.True(rock == null);
 		Transform copy = props.transform.Find("WinterRock(Clone)");
-		Assert.NotNull(copy);
+		Assert.Single(props.transform.Cast<Transform>());
 		Assert.Equal(9, copy.gameObject.layer);
 		Assert.Equal("Box", copy.tag);
 		Near(new Vector3(4, 2, 0), copy.position);

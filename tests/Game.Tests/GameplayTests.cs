@@ -136,6 +136,18 @@ public class GameplayTests : TestWorld
 		Assert.InRange(Object.FindObjectOfType<HUDGravityArrow>().transform.localEulerAngles.z, 88f, 92f);
 		Assert.False(WorldManager.Instance.HasRotationPower());
 		Assert.Equal(1, GameManager.Instance.session.rotationCount);
+
+		// An inverted player (enum Up, pulled down) eases onto the inverse of the new down (left), and his turn ends.
+		player = BuildLevel(Vector3.zero, () => AddPowerSpot(Vector3.zero), "Spring05");
+		RigidbodyController.Gravity inverted = player.GetComponent<RigidbodyController>().gravityController;
+		inverted.inverted = true;
+		inverted.gravityDirection = SimpleDirection.Up;
+		Host.Run(180);
+		Press(KeyCode.Space);
+		for(int i = 0; i < 300 && WorldManager.Instance.WorldIsRotating(); i++)
+			Host.Step();
+		Assert.False(WorldManager.Instance.WorldIsRotating());
+		Assert.Equal(Vector3.right, inverted.GetGravityDirectionV());
 	}
 
 	[Fact]

@@ -142,6 +142,10 @@ public class LevelObjectsTests : TestWorld
 		Host.Run(80);
 		Assert.Equal(0f, door.transform.position.y);
 		Assert.Equal(3f, stays.transform.position.y);
+		// The other button's release finds the door closed: it stays shut.
+		boxes[0].GetComponent<BoxObject>().Kill();
+		for(int i = 0; i < 60; i++, Host.Step())
+			Assert.Equal(0f, door.transform.position.y);
 	}
 
 	[Fact]
@@ -375,6 +379,13 @@ public class LevelObjectsTests : TestWorld
 		Assert.Equal(Camera.main.transform.eulerAngles, constant.transform.eulerAngles);
 		Assert.Equal(270f, constant.transform.eulerAngles.z, 1);
 		Assert.True(box.GetComponent<MaintainMomentum>().activated);
+
+		// A reset platform lives its whole life time again.
+		temp.temporarySetting.Reset();
+		temp.gameObject.SetActiveRecursively(true);
+		temp.temporarySetting.Activate();
+		Host.Run(30);
+		Assert.True(temp.gameObject.active);
 	}
 
 	[Fact]

@@ -105,15 +105,15 @@ public class MenuTests : TestWorld
 		});
 	}
 
-	/// <summary>Level select with pages of 2 x 3 (world 1's twelve levels make two pages), and a sprite
-	/// pointer when asked.</summary>
-	static void LevelSelect(bool pointer = false)
+	/// <summary>Level select with pages of 2 x 3 (world 1's twelve levels make two pages) or 2 x columns, and a
+	/// sprite pointer when asked.</summary>
+	static void LevelSelect(bool pointer = false, int columns = 3)
 	{
 		Host.RegisterScene("LevelSelect", () =>
 		{
 			LevelSelectScreen ls = Screen<LevelSelectScreen>("LevelSelect");
 			ls.rowCount = 2;
-			ls.columnCount = 3;
+			ls.columnCount = columns;
 			ls.levelSelectContainer = Make("Container", Vector3.zero);
 			Button[] b = Buttons(ls.gameObject, "LeftButton", "RightButton", "BackButton");
 			ls.leftButton = b[0];
@@ -458,6 +458,12 @@ public class MenuTests : TestWorld
 		Go("LevelSelect");
 		Tap("BackButton");
 		Assert.Equal("WorldSelect", Application.loadedLevelName);
+
+		// With pages of ten, levels 11 and 12 fill part of a second page, linked for the keyboard.
+		LevelSelect(false, 5);
+		Go("LevelSelect");
+		Assert.Equal("LevelGroup-2", Level(12).transform.parent.name);
+		Assert.Same(Level(12).gameObject, Level(11).buttonMap.m_right);
 	}
 
 	[Fact]

@@ -295,6 +295,9 @@ public class StartupTests : TestWorld
 		Host.Run(5, 0.125f);
 		Assert.Equal(0f, fadeOut.AudioPlayer.volume, 4);
 		Assert.True(capped.IsUpdating && capped.AudioPlayer.isPlaying);
+		capped.SetVolume(0.2f);
+		Host.Run(2);
+		Assert.Equal(0.2f, capped.AudioPlayer.volume, 4);
 	}
 
 	[Fact]
