@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The first commit's small engine-side scripts (issue 2's jobs), each built as a scene holds it.
+/// The small engine-side scripts, each built as a scene holds it.
 /// </summary>
 public class EngineScriptsTests : TestWorld
 {

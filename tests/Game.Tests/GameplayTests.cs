@@ -11,7 +11,7 @@ public class InputRecorder : MonoBehaviour
 }
 
 /// <summary>
-/// Gameplay jobs of a level (issue 4): player, world turn, gravity spots, death, tutorial, camera, HUD fader, input.
+/// Gameplay of a level: player, world turn, gravity spots, death, tutorial, camera, HUD fader, input.
 /// </summary>
 public class GameplayTests : TestWorld
 {

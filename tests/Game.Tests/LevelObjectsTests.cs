@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Level objects (issue 5): boxes, buttons and doors, keys, apples, hazards, platforms, wrapping, level end,
+/// Level objects: boxes, buttons and doors, keys, apples, hazards, platforms, wrapping, level end,
 /// effects and event triggers, each in a level built with BuildLevel. Posted events are seen through effect
 /// prefabs the tests list with the VFXEventManager.
 /// </summary>

@@ -7,7 +7,7 @@ using Track = MusicController.MusicTrackEvent;
 
 /// <summary>
 /// The start-up path, the shared managers, saved data, music, sound, events, localized text and
-/// navigation (issue 3), mostly through the example's own boot scenes.
+/// navigation, mostly through the example's own boot scenes.
 /// </summary>
 public class StartupTests : TestWorld
 {
