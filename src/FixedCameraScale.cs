@@ -15,8 +15,6 @@ public class FixedCameraScale : MonoBehaviour {
 	{
 		// Scales with camera zoom; e.g. size 5 over default 10 gives 0.5, times 0.95 gives 0.475.
 		float ratio = Camera.main.orthographicSize / cameraDefaultOrthographic;
-		Vector3 scale = transform.localScale;
-		scale = originalScale * (ratio * 0.95f);
-		transform.localScale = scale;
+		transform.localScale = originalScale * (ratio * 0.95f);
 	}
 }

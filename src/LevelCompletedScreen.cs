@@ -36,7 +36,7 @@ public class LevelCompletedScreen : ScreenManager {
 
 		apples.Add(finishedLevelApple);
 
-		string levelDir = loadManager.GetComponent<LoadManager>().GetCurrentLevel();
+		string levelDir = loadManager.GetCurrentLevel();
 
 		int worldID, levelID;
 		int numRotations = 0;

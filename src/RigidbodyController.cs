@@ -163,7 +163,7 @@ public class RigidbodyController : MonoBehaviour
 
 	/// <summary>
 	/// The record read for grounding and gravity; it defaults to the own record in Start but can
-	/// point elsewhere, in which case landing no longer re-enables gravity on exit.
+	/// point elsewhere, in which case leaving the ground no longer re-enables gravity.
 	/// </summary>
 	public CollisionData CollisionDataReference
 	{
@@ -234,7 +234,7 @@ public class RigidbodyController : MonoBehaviour
 	/// </summary>
 	private void SetupDummyCollision()
 	{
-		BoxCollider bc = (BoxCollider)GetComponent<BoxCollider>();
+		BoxCollider bc = GetComponent<BoxCollider>();
 		
 		if(bc != null)
 		{
@@ -528,8 +528,7 @@ public class RigidbodyController : MonoBehaviour
 
 			if(ignoreGravity)
 			{
-				Vector3 v = netforce.GetNetForce();
-				ret = v.sqrMagnitude > eps;
+				ret = netforce.GetNetForce().sqrMagnitude > eps;
 			}
 			else
 				ret = rigidbody.velocity.sqrMagnitude > eps;

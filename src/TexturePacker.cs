@@ -23,9 +23,8 @@ public class TexturePacker : MonoBehaviour
         // stays aligned with meshFilters[x].
         Texture2D[] texturesToBePacked = new Texture2D[meshFilters.Length];
 
-        int totalValidObjects = meshFilters.Length;
         int actuallyValidObjects = 0;
-        for (int x=0;x<totalValidObjects;x++)
+        for (int x=0;x<meshFilters.Length;x++)
         {
             if (!meshFilters[x].gameObject.renderer.material.mainTexture)
                 continue;

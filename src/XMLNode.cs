@@ -50,7 +50,7 @@ public class XMLNode : Hashtable
             if (o is ArrayList ) //object is a node list
             {
                 // This cast throws unless the stored list is an XMLNodeList.
-                nl = (XMLNodeList)(o as ArrayList);
+                nl = (XMLNodeList)o;
                 nlFlag = true;
                 continue;
             }
