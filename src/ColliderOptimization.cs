@@ -12,8 +12,7 @@ public class ColliderOptimization : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Grid spacing of one block; the body below uses the literal 1.06f everywhere rather than
-	/// these constants.
+	/// Grid spacing of one block.
 	/// </summary>
 	const float kBlockWidth = 1.06f;
 	const float kBlockHeight = 1.06f;
@@ -63,8 +62,8 @@ public class ColliderOptimization : MonoBehaviour {
 
 		// Cell count from span plus one, e.g. cubes at x = 0 and x = 3.18 give 3.18 / 1.06 = 3,
 		// plus 1 is 4 columns.
-		numBlocksX = Mathf.RoundToInt((maxX - minX) / 1.06f) + 1;
-		numBlocksY = Mathf.RoundToInt((maxY - minY) / 1.06f) + 1;
+		numBlocksX = Mathf.RoundToInt((maxX - minX) / kBlockWidth) + 1;
+		numBlocksY = Mathf.RoundToInt((maxY - minY) / kBlockHeight) + 1;
 		blocks = new BlockType[numBlocksX, numBlocksY];
 
 		foreach(BoxCollider collider in boxColliders)
@@ -74,8 +73,8 @@ public class ColliderOptimization : MonoBehaviour {
 				Vector3 pos = collider.transform.position;
 				// Rounds to the nearest cell, then clamps so slightly misplaced cubes still land
 				// in range.
-				int posX = Mathf.RoundToInt((pos.x - minX) / 1.06f);
-				int posY = Mathf.RoundToInt((pos.y - minY) / 1.06f);
+				int posX = Mathf.RoundToInt((pos.x - minX) / kBlockWidth);
+				int posY = Mathf.RoundToInt((pos.y - minY) / kBlockHeight);
 				posX = posX >= 0 ? posX : 0;
 				posX = posX < numBlocksX ? posX : numBlocksX - 1;
 				posY = posY >= 0 ? posY : 0;
@@ -87,8 +86,8 @@ public class ColliderOptimization : MonoBehaviour {
 				if (autoAdjustPositions)
 				{
 					Vector3 newPos = Vector3.zero;
-					newPos.x = (posX * 1.06f) + minX;
-					newPos.y = (posY * 1.06f) + minY;
+					newPos.x = (posX * kBlockWidth) + minX;
+					newPos.y = (posY * kBlockHeight) + minY;
 					collider.transform.parent.position = newPos;
 					collider.transform.position = newPos;
 				}
@@ -101,16 +100,16 @@ public class ColliderOptimization : MonoBehaviour {
 			if ((child.name == "Spring_Center" || child.name == "Spring_Center(Clone)") || (child.name == "Summer_Center" || child.name == "Summer_Center(Clone)") || (child.name == "Autumn_Center" || child.name == "Autumn_Center(Clone)") || (child.name == "Winter_Center" || child.name == "Winter_Center(Clone)"))
 			{
 				Vector3 pos = child.position;
-				int posX = Mathf.RoundToInt((pos.x - minX) / 1.06f);
-				int posY = Mathf.RoundToInt((pos.y - minY) / 1.06f);
+				int posX = Mathf.RoundToInt((pos.x - minX) / kBlockWidth);
+				int posY = Mathf.RoundToInt((pos.y - minY) / kBlockHeight);
 				posX = posX >= 0 ? posX : 0;
 				posX = posX < numBlocksX ? posX : numBlocksX - 1;
 				posY = posY >= 0 ? posY : 0;
 				posY = posY < numBlocksY ? posY : numBlocksY - 1;
 
 				Vector3 newPos = Vector3.zero;
-				newPos.x = (posX * 1.06f) + minX;
-				newPos.y = (posY * 1.06f) + minY;
+				newPos.x = (posX * kBlockWidth) + minX;
+				newPos.y = (posY * kBlockHeight) + minY;
 				child.position = newPos;
 			}
 		}
@@ -224,16 +223,16 @@ public class ColliderOptimization : MonoBehaviour {
 		GameObject newCollider = new GameObject("newCollider");
 		BoxCollider collider = newCollider.AddComponent("BoxCollider") as BoxCollider;
 		Vector3 size = Vector3.one;
-		float width = (toX - fromX + 1) * 1.06f;
-		float height = (toY - fromY + 1) * 1.06f;
+		float width = (toX - fromX + 1) * kBlockWidth;
+		float height = (toY - fromY + 1) * kBlockHeight;
         size.x = width;
 		size.y = height;
 		collider.size = size;
 		Vector3 pos = Vector3.zero;
 		// Centre sits half a block before cell fromX, plus half the width; e.g. one cell at fromX
 		// 0 is centred exactly on minX.
-		pos.x = (width * 0.5f) + minX + (1.06f * (fromX - 0.5f));
-		pos.y = (height * 0.5f) + minY + (1.06f * (fromY - 0.5f));
+		pos.x = (width * 0.5f) + minX + (kBlockWidth * (fromX - 0.5f));
+		pos.y = (height * 0.5f) + minY + (kBlockHeight * (fromY - 0.5f));
         newCollider.transform.position = pos;
 
 		for (int x = fromX; x <= toX; x++)
@@ -256,8 +255,8 @@ public class ColliderOptimization : MonoBehaviour {
 				for (int j = 0; j < numBlocksY; j++)
 				{
 					Vector3 pos = Vector3.zero;
-					pos.x = (i * 1.06f) + minX;
-					pos.y = (j * 1.06f) + minY;
+					pos.x = (i * kBlockWidth) + minX;
+					pos.y = (j * kBlockHeight) + minY;
 
 					// Blue is empty, red is uncovered, green is merged.
 					if (blocks[i, j] == BlockType.None)
