@@ -115,10 +115,10 @@ public class AttachObjectTrigger: MonoBehaviour
 
             if (rc != null && attachments.Contains(attacher) == false)
             {
-                GameObject gObject = (GameObject)messages[1];
+                GameObject sensor = (GameObject)messages[1];
                 // A dot of 1.0 or more only holds when gravity points exactly from the contact
                 // sensor to the platform, so the object must be resting straight on top.
-                if (Vector3.Dot(rc.GetGravityDirection(), (transform.position - gObject.transform.position).normalized) >= 1.0f)
+                if (Vector3.Dot(rc.GetGravityDirection(), (transform.position - sensor.transform.position).normalized) >= 1.0f)
                 {
                     AttachObject(attacher);
                 }
@@ -133,10 +133,10 @@ public class AttachObjectTrigger: MonoBehaviour
 
         if (rc != null && attachments.Contains(attacher) == true)
         {
-            GameObject gObject = (GameObject)messages[1];
+            GameObject sensor = (GameObject)messages[1];
             // Uses the same exact alignment test as attaching, so a sideways exit does not release
             // the object.
-            if (Vector3.Dot(rc.GetGravityDirection(), (transform.position - gObject.transform.position).normalized) >= 1.0f)
+            if (Vector3.Dot(rc.GetGravityDirection(), (transform.position - sensor.transform.position).normalized) >= 1.0f)
             {
                 DetachObject(attacher);
             }

@@ -35,10 +35,10 @@ public class BounceEffect : MonoBehaviour {
 		{
 			timer += Time.deltaTime * bounceSpeed;
 			float yDisplacement = Mathf.Sin(timer);
-			float maxBounceDistanceAbs = maxBounceDistance * Mathf.Abs(yDisplacement);
+			float bounceHeight = maxBounceDistance * Mathf.Abs(yDisplacement);
 
-			Vector3 direction = Vector3.up * maxBounceDistanceAbs;
-			transform.localPosition = originalPosition + direction;
+			Vector3 offset = Vector3.up * bounceHeight;
+			transform.localPosition = originalPosition + offset;
 
 			// Once sine turns negative the half-wave is done; resetting ends the bounce at the
 			// rest position and restarts the cooldown.

@@ -58,21 +58,21 @@ public class BoxObject: MonoBehaviour
 
         // One set of push, land and death effects is registered for each distinct surface material
         // in the scene, since the ground underfoot can be any of them.
-        SurfaceMaterial[] material = FindObjectsOfType(typeof(SurfaceMaterial)) as SurfaceMaterial[];
+        SurfaceMaterial[] surfaceMaterials = FindObjectsOfType(typeof(SurfaceMaterial)) as SurfaceMaterial[];
 
-        foreach (SurfaceMaterial mats in material)
+        foreach (SurfaceMaterial surfaceMaterial in surfaceMaterials)
         {
-            if (!materials.Contains(mats.Material))
+            if (!materials.Contains(surfaceMaterial.Material))
             {
-                materials.Add(mats.Material);
+                materials.Add(surfaceMaterial.Material);
             }
         }
 		
-        foreach (string material1 in materials)
+        foreach (string materialName in materials)
         {
-            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("ON_BOX_PUSH_" + material1, "EvaluateEffectEvent", gameObject, 0f));
-            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("BOX_LAND_" + material1, "EvaluateEffectEvent", gameObject, 0f));
-            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("BOX_DEATH_" + material1, "EvaluateEffectEvent", gameObject, 0f));
+            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("ON_BOX_PUSH_" + materialName, "EvaluateEffectEvent", gameObject, 0f));
+            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("BOX_LAND_" + materialName, "EvaluateEffectEvent", gameObject, 0f));
+            VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("BOX_DEATH_" + materialName, "EvaluateEffectEvent", gameObject, 0f));
         }
 
         VFXEventManager.Instance.RegisterEventAndObject(new EventRequestData("BOX_DEATH_" + GetFormattedBoxSeasonTypeString(), "EvaluateEffectEvent", gameObject, 0f));
@@ -107,11 +107,11 @@ public class BoxObject: MonoBehaviour
             if( m_collisionData.Bottom && m_collisionData.Ground.tag == "Player"){
                 // send instant kill message
                 if(m_collisionData.Ground.GetComponent<PlayerController>().IsAlive()){
-                    Vector3 grav = m_collisionData.Ground.transform.position - transform.position;
-                    grav.Normalize();
+                    Vector3 toPlayer = m_collisionData.Ground.transform.position - transform.position;
+                    toPlayer.Normalize();
                     // Only kills when the player is within about 41 degrees of straight down along
                     // gravity (dot 0.75 or more).
-                    if(Vector3.Dot(grav, m_rigidbodyController.GetGravityDirection()) >= 0.75f){
+                    if(Vector3.Dot(toPlayer, m_rigidbodyController.GetGravityDirection()) >= 0.75f){
                         SendMessageHelper.SendMessage(m_collisionData.Ground, "Kill", true);
                         SendMessageHelper.SendMessage(gameObject, "Unground", true);
                     }
@@ -159,8 +159,8 @@ public class BoxObject: MonoBehaviour
         bool retval = false;
 
         if(otherObject != null && otherObject.tag == "Box"){
-            CrushEvent msgEvent = otherObject.GetComponent<CrushEvent>();
-            if(msgEvent != null){
+            CrushEvent crushEvent = otherObject.GetComponent<CrushEvent>();
+            if(crushEvent != null){
                 RigidbodyController otherController = otherObject.GetComponent<RigidbodyController>();
 
                 Vector3 otherGravDir = otherController.GetGravityDirection();

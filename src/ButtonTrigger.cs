@@ -185,23 +185,23 @@ public class ButtonTrigger : WorldObject {
 			return;
 		}
 
-        GameObject messageSender = (GameObject)messages[0];
+        GameObject touchingObject = (GameObject)messages[0];
 
-        Vector3 messageSenderDir = (messageSender.transform.position - transform.position).normalized;
+        Vector3 touchingDir = (touchingObject.transform.position - transform.position).normalized;
         Vector3 buttonDir = transform.position - baseObject.transform.position;
         Vector3 upDir = buttonDir.normalized;
 
 		// The object must be within about 41 degrees of the button's outward axis (cos 0.75), so
 		// contact from the side does not press it.
-		if(Vector3.Dot(messageSenderDir, upDir) > 0.75f)
+		if(Vector3.Dot(touchingDir, upDir) > 0.75f)
 		{
-			RigidbodyController rigidbodyCtrl = messageSender.GetComponent<RigidbodyController>();
+			RigidbodyController rigidbodyCtrl = touchingObject.GetComponent<RigidbodyController>();
 			if(rigidbodyCtrl != null)
 			{
-                float playerForward = Vector3.Dot(upDir, rigidbodyCtrl.GetGravityDirection());
+                float gravityAlignment = Vector3.Dot(upDir, rigidbodyCtrl.GetGravityDirection());
                 // The press only counts when that object's gravity points into the button, so a
                 // box pushed sideways after a turn of gravity does not press it.
-                if(playerForward < -0.75f)
+                if(gravityAlignment < -0.75f)
                 {
                     switch (buttonState)
                     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// On each contact, moves this body and clears its accumulated net force in RigidbodyController.
+/// On each contact, sets this body's position again and clears its accumulated net force in RigidbodyController.
 /// </summary>
 public class CollisionRecalculation : MonoBehaviour {
 
@@ -30,9 +30,9 @@ public class CollisionRecalculation : MonoBehaviour {
 		{
 				Vector3 correction = Vector3.zero;
 			    // Vector from the contact point back to this object's centre.
-			    Vector3 centerToContact = gameObject.transform.position - contact.point;
+			    Vector3 contactToCenter = gameObject.transform.position - contact.point;
 
-			    correction += centerToContact;
+			    correction += contactToCenter;
 			    // Contact point plus that vector equals the current position, so the assignment
 			    // moves nothing; the force reset is the part with effect.
 			    Vector3 newPosition = contact.point + correction;

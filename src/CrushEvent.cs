@@ -1,6 +1,6 @@
 /* CrushEvent.cs
  * 
- * Event for when objects or crush the player
+ * Event for when objects crush the player
  */
 using UnityEngine;
 
@@ -19,8 +19,8 @@ public class CrushEvent : MonoBehaviour {
 
     private CollisionData m_collisionData;
     private RigidbodyController m_rigidbodyController;
-    private Vector3 m_lastPosition1 = Vector3.zero;
-    private Vector3 m_lastPosition2 = Vector3.zero;
+    private Vector3 m_lastPosition = Vector3.zero;
+    private Vector3 m_previousPosition = Vector3.zero;
     private float m_movementTimer = 0.0f;
 
     public int Priority{ get{return m_priority;}}
@@ -28,17 +28,17 @@ public class CrushEvent : MonoBehaviour {
     /// <summary>
     /// Movement over the current sampling window, since the last 0.1 second snapshot.
     /// </summary>
-    public Vector3 MovementVector{ get{return transform.position - m_lastPosition1;}}
+    public Vector3 MovementVector{ get{return transform.position - m_lastPosition;}}
     /// <summary>
     /// Movement over the previous full 0.1 second window; crush checks use this because it is never
     /// a partial window.
     /// </summary>
-    public Vector3 LastMovementVector{ get{return m_lastPosition1 - m_lastPosition2;}}
+    public Vector3 LastMovementVector{ get{return m_lastPosition - m_previousPosition;}}
 
     public void Start(){
         m_rigidbodyController = this.GetComponent<RigidbodyController>();
-        m_lastPosition1 = this.transform.position;
-        m_lastPosition2 = this.transform.position;
+        m_lastPosition = this.transform.position;
+        m_previousPosition = this.transform.position;
     }
     
     public void Update(){
@@ -53,8 +53,8 @@ public class CrushEvent : MonoBehaviour {
         // Snapshots are taken only about every 0.1 seconds, so per-frame jitter does not count as
         // movement.
         if(m_movementTimer > 0.1f){
-            m_lastPosition2 = m_lastPosition1;
-            m_lastPosition1 = transform.position;
+            m_previousPosition = m_lastPosition;
+            m_lastPosition = transform.position;
             m_movementTimer = 0.0f;
         }
 
@@ -73,12 +73,12 @@ public class CrushEvent : MonoBehaviour {
         bool retval = false;
 
         // Points from the crusher to this object.
-        Vector3 fromCrushee = (transform.position - crusher.transform.position).normalized;
+        Vector3 toCrushee = (transform.position - crusher.transform.position).normalized;
         Vector3 movementVec = crusher.LastMovementVector;
 
         // Needs both a heading within about 60 degrees of this object (dot above 0.5) and a
         // squared move above 0.1, e.g. at least about 0.32 units in the last window.
-        if(Vector3.Dot(fromCrushee, movementVec.normalized) > 0.5f && movementVec.sqrMagnitude > 0.1f) retval = true;
+        if(Vector3.Dot(toCrushee, movementVec.normalized) > 0.5f && movementVec.sqrMagnitude > 0.1f) retval = true;
 
         return retval;
     }

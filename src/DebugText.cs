@@ -30,7 +30,7 @@ public class DebugText : MonoBehaviour
 	public  float			m_frameRateTime = 1.0f;
 	private float			m_frameRateTimer;
 	private int				m_frameCount;
-	private float			m_accumulatedTime;
+	private float			m_accumulatedFrameRate;
 
 	public	int				m_dynamicTextBlockCount = 10;
 	private	Queue<string>	m_dynamicTextArray = new Queue<string>();
@@ -102,16 +102,16 @@ public class DebugText : MonoBehaviour
 		m_frameRateTimer += Time.deltaTime;
 		// Sums the instantaneous frame rate scaled by timeScale; e.g. 0.02 s frames at scale 1 add
 		// 50 each.
-		m_accumulatedTime += Time.timeScale / Time.deltaTime;
+		m_accumulatedFrameRate += Time.timeScale / Time.deltaTime;
 
 		// Shows the mean over about m_frameRateTime seconds, keeping the displayed value between
 		// updates.
 		if (m_frameRateTimer > m_frameRateTime)
 		{
-			m_cachedFrameRate = m_accumulatedTime / m_frameCount;
+			m_cachedFrameRate = m_accumulatedFrameRate / m_frameCount;
 			m_frameCount = 0;
 			m_frameRateTimer = 0.0f;
-			m_accumulatedTime = 0.0f;
+			m_accumulatedFrameRate = 0.0f;
 		}
 
 		LogStatic("FPS : " + m_cachedFrameRate);

@@ -37,9 +37,9 @@ public class LevelSelectGroup : MonoBehaviour {
 			location.y -= distanceBetweenButtons.y * (numberOfRows / 2);
 			location.y -= rows * distanceBetweenButtons.y;	
 
-			int score = 0;
-			int highscore = 0;
-			gameManager.GetPlayerProgress(out highscore, out score);
+			int progressLevel = 0;
+			int progressWorld = 0;
+			gameManager.GetPlayerProgress(out progressWorld, out progressLevel);
 
 			for (int columns = 0; columns < numberOfColumns; columns++) {
 				Vector3 spawnLocation = location;
@@ -63,7 +63,7 @@ public class LevelSelectGroup : MonoBehaviour {
 				levelSelectButton.messageReciever = screenContext.gameObject;
 				levelSelectButton.respondToInput = true;
 				levelSelectButton.inputPassThrough = inputObject;
-				levelSelectButton.Initialize(groupID, buttonId, highscore, score);
+				levelSelectButton.Initialize(groupID, buttonId, progressWorld, progressLevel);
 
 				levelSelectButtons.Add(levelSelectButton);
 			}

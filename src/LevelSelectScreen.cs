@@ -103,9 +103,9 @@ public class LevelSelectScreen : ScreenManager {
 	}
 
 	private void SetUpWorldSelectButtons() {
-		int highscore = 1;
-		int score = 1;
-		ScreenManager.gameManager.GetPlayerProgress(out highscore, out score);
+		int progressWorld = 1;
+		int progressLevel = 1;
+		ScreenManager.gameManager.GetPlayerProgress(out progressWorld, out progressLevel);
 
 		//Load all levels for the world
 		// Rounds up, so levels past the last full page get a page of their own.
@@ -281,12 +281,12 @@ public class LevelSelectScreen : ScreenManager {
 		}
 	}
 
-	private int buttonIder = 0;
+	private int lastButtonId = 0;
 	/// <summary>
 	/// Pre-increments, so the first id handed out is 1.
 	/// </summary>
 	public int GetButtonId() {
-		buttonIder++;
-		return buttonIder;
+		lastButtonId++;
+		return lastButtonId;
 	}
 }

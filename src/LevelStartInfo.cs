@@ -10,14 +10,14 @@ public class LevelStartInfo : MonoBehaviour
 
         if(textMesh != null)
         {
-            int worldSetIntervals = 0;
-            int worldIndex = 0;
-            int levelIndex = 0;
-            GameManager.Instance.GetLevelInfo(Application.loadedLevelName, out worldSetIntervals, out worldIndex, out levelIndex);
+            int world = 0;
+            int level = 0;
+            int numRotations = 0;
+            GameManager.Instance.GetLevelInfo(Application.loadedLevelName, out world, out level, out numRotations);
 
-            // The label joins worldSetIntervals and worldIndex with a hyphen. For example, 2 and 5
-            // give "Level 2-5". levelIndex is not shown.
-            textMesh.text = "Level " + worldSetIntervals.ToString() + '-' + worldIndex.ToString(); 
+            // The label joins world and level with a hyphen. For example, 2 and 5
+            // give "Level 2-5". numRotations is not shown.
+            textMesh.text = "Level " + world.ToString() + '-' + level.ToString(); 
         }
 
         // The banner removes itself after 3 seconds, even when there is no TextMesh.

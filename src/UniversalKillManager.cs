@@ -11,8 +11,8 @@ public class UniversalKillManager : MonoBehaviour
 
 	public void Add(UniversalKillTag obj)
 	{
-		if (obj.m_crasher) m_crashers.Add( (object)obj);
-		if (obj.m_crashee) m_crashees.Add( (object)obj);
+		if (obj.m_crasher) m_crashers.Add(obj);
+		if (obj.m_crashee) m_crashees.Add(obj);
 	}
 
 	public void Update()
@@ -21,14 +21,14 @@ public class UniversalKillManager : MonoBehaviour
 		{
 			for (int i = 0; i < m_crashers.Count; ++i)
 			{
-				UniversalKillTag B = (UniversalKillTag) m_crashees[j];
-				UniversalKillTag A = (UniversalKillTag) m_crashers[i];
+				UniversalKillTag crashee = (UniversalKillTag) m_crashees[j];
+				UniversalKillTag crasher = (UniversalKillTag) m_crashers[i];
 		
-				if (!A.Equals(B))
+				if (!crasher.Equals(crashee))
 				{
-					if (ShouldCrashed(B, A))
+					if (ShouldCrashed(crashee, crasher))
 					{
-						Crash(B, A);
+						Crash(crashee, crasher);
 						// The crashed object is removed from both lists, so the index steps back
 						// to revisit the entry that shifted into this slot.
 						--j;
@@ -49,23 +49,23 @@ public class UniversalKillManager : MonoBehaviour
 		}
 		
 		
-		Bounds boundsA = crashee.collider.bounds;
-		Bounds boundsB = crasher.collider.bounds;
+		Bounds crasheeBounds = crashee.collider.bounds;
+		Bounds crasherBounds = crasher.collider.bounds;
 
-		if (boundsA.Intersects(boundsB))
+		if (crasheeBounds.Intersects(crasherBounds))
 		{
 			//find out the overlapped box
-			float x = (boundsA.min.x < boundsB.min.x ? boundsB.min.x : boundsA.min.x);
-			float y = (boundsA.max.x > boundsB.max.x ? boundsB.max.x : boundsA.max.x);
+			float overlapMinX = (crasheeBounds.min.x < crasherBounds.min.x ? crasherBounds.min.x : crasheeBounds.min.x);
+			float overlapMaxX = (crasheeBounds.max.x > crasherBounds.max.x ? crasherBounds.max.x : crasheeBounds.max.x);
 		
-			float x2 = (boundsA.min.y < boundsB.min.y ? boundsB.min.y : boundsA.min.y);
-			float y2 = (boundsA.max.y > boundsB.max.y ? boundsB.max.y : boundsA.max.y);
+			float overlapMinY = (crasheeBounds.min.y < crasherBounds.min.y ? crasherBounds.min.y : crasheeBounds.min.y);
+			float overlapMaxY = (crasheeBounds.max.y > crasherBounds.max.y ? crasherBounds.max.y : crasheeBounds.max.y);
 
 			// Width and height of the overlap rectangle on the X and Y axes.
-			float fOverlappedWidth =  y - x;
-			float fOverlappedHeight = y2 - x2;
+			float fOverlappedWidth = overlapMaxX - overlapMinX;
+			float fOverlappedHeight = overlapMaxY - overlapMinY;
 
-			//only when width overlap with HB (MaxHBWidth) go into collision detection
+			//the narrower side of the overlap decides which endurance is checked
 			if (fOverlappedWidth < fOverlappedHeight)
 			{
 				return (fOverlappedWidth > crashee.m_endureX);
@@ -75,7 +75,7 @@ public class UniversalKillManager : MonoBehaviour
 				//player hits a box from below
 				if(crashee.tag == "Player"
 					&& crasher.tag == "Box"
-					&& boundsB.max.y > boundsA.max.y)
+					&& crasherBounds.max.y > crasheeBounds.max.y)
 				{
 					return true;
 				}
