@@ -136,7 +136,7 @@ public class PlayerController : WorldObject
         if (capsule != null)
         {
             float pHeight = capsule.height;
-            float pRadius = capsule.radius * 2.0f;
+            float pDiameter = capsule.radius * 2.0f;
 
             Vector3 lScale = transform.lossyScale;
             Vector3 pPosition = transform.position;
@@ -149,20 +149,20 @@ public class PlayerController : WorldObject
             // Four trigger-style dummies mark the top, right, bottom and left edges of the
             // capsule. For height 2, radius 0.5 and scale 1, top and bottom sit 1 unit out with
             // size (0.7, 0.5, 1), and the sides sit 0.5 out with size (0.5, 1.4, 1).
-            dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider1", gameObject, transform, new Vector3(pRadius * colliderSpawnOffset, 1.0f * colliderSizePercent, 1.0f), true);
+            dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider1", gameObject, transform, new Vector3(pDiameter * colliderSpawnOffset, 1.0f * colliderSizePercent, 1.0f), true);
             dummyCollider.transform.position = pPosition + transform.up * (pHeight * lScale.y) * 0.5f;
             dummyColliders.Add(dummyCollider);
 
             dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider2", gameObject, transform, new Vector3(1.0f * colliderSizePercent, pHeight * colliderSpawnOffset, 1.0f), true);
-            dummyCollider.transform.position = pPosition + transform.right * (pRadius * lScale.x) * 0.5f;
+            dummyCollider.transform.position = pPosition + transform.right * (pDiameter * lScale.x) * 0.5f;
             dummyColliders.Add(dummyCollider);
 
-            dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider3", gameObject, transform, new Vector3(pRadius * colliderSpawnOffset, 1.0f * colliderSizePercent, 1.0f), true);
+            dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider3", gameObject, transform, new Vector3(pDiameter * colliderSpawnOffset, 1.0f * colliderSizePercent, 1.0f), true);
             dummyCollider.transform.position = pPosition - transform.up * (pHeight * lScale.y) * 0.5f;
             dummyColliders.Add(dummyCollider);
 
             dummyCollider = Utility.CreateDummyCollider("PlayerController_DummyCollider4", gameObject, transform, new Vector3(1.0f * colliderSizePercent, pHeight * colliderSpawnOffset, 1.0f), true);
-            dummyCollider.transform.position = pPosition - transform.right * (pRadius * lScale.x) * 0.5f;
+            dummyCollider.transform.position = pPosition - transform.right * (pDiameter * lScale.x) * 0.5f;
             dummyColliders.Add(dummyCollider);
 
             Utility.SetLayerRecursively(gameObject, "Player");
@@ -200,7 +200,7 @@ public class PlayerController : WorldObject
 
         // Holds last frame's push state so that EnterPushBox and ExitPushBox are sent only when
         // the state changes.
-        bool pushAffect = isPushing;
+        bool wasPushing = isPushing;
 
         if (isMoving == true)
         {
@@ -229,7 +229,7 @@ public class PlayerController : WorldObject
             isPushing = false;
         }
 
-        if (isPushing != pushAffect)
+        if (isPushing != wasPushing)
         {
             GameObject tPushBox = null;
             
@@ -264,34 +264,34 @@ public class PlayerController : WorldObject
                 }
             }
 
-            pushAffect = isPushing;
+            wasPushing = isPushing;
         }
 
-        RigidbodyController obj = null;
+        RigidbodyController facingBody = null;
         if (isFacingRight == true && collisionData.RightSide != null)
         {
-            obj = collisionData.RightSide.GetComponent<RigidbodyController>();
+            facingBody = collisionData.RightSide.GetComponent<RigidbodyController>();
         }
         else if (isFacingRight == false && collisionData.LeftSide != null)
         {
-            obj = collisionData.LeftSide.GetComponent<RigidbodyController>();
+            facingBody = collisionData.LeftSide.GetComponent<RigidbodyController>();
         }
 
 
-        if (obj != null)
+        if (facingBody != null)
         {
             // The pushed object's gravity is switched off only while it rests on its own bottom
             // contact. It is restored as soon as pushing stops.
             if (isPushing == true)
             {
-                if (obj.CollisionDataReference.Bottom == true)
+                if (facingBody.CollisionDataReference.Bottom == true)
                 {
-                    obj.EnableGravity(false);
+                    facingBody.EnableGravity(false);
                 }
             }
             else
             {
-                obj.EnableGravity(true);
+                facingBody.EnableGravity(true);
             }
         }
         
@@ -531,8 +531,8 @@ public class PlayerController : WorldObject
         {
             if (WorldObject.worldManager.WorldIsRotating() == false)
             {
-                Vector3 d = transform.right;
-                Vector3 temp = Vector3.zero;
+                Vector3 right = transform.right;
+                Vector3 direction = Vector3.zero;
                 Vector3 tempScale = animationPlane.localScale;
 
                 bool rightButton = inputManager.GetRightButton();
@@ -550,14 +550,14 @@ public class PlayerController : WorldObject
                 {
                     if (rightButton)
                     {
-                        temp += -d;
+                        direction += -right;
                         isFacingRight = false;
                         tempScale.x = -animationPlaneFlipValue;
 
                     }
                     else if (leftButton)
                     {
-                        temp += d;
+                        direction += right;
                         isFacingRight = true;
                         tempScale.x = animationPlaneFlipValue;
                     }
@@ -566,13 +566,13 @@ public class PlayerController : WorldObject
                 {
                     if (rightButton)
                     {
-                        temp += d;
+                        direction += right;
                         isFacingRight = true;
                         tempScale.x = animationPlaneFlipValue;
                     }
                     else if (leftButton)
                     {
-                        temp += -d;
+                        direction += -right;
                         isFacingRight = false;
                         tempScale.x = -animationPlaneFlipValue;
                     }
@@ -586,8 +586,8 @@ public class PlayerController : WorldObject
 
                 animationPlane.transform.localScale = tempScale;
 
-                temp.Normalize();
-                moveDirection = temp;
+                direction.Normalize();
+                moveDirection = direction;
             }
         }
     }
