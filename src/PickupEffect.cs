@@ -53,8 +53,7 @@ public class PickupEffect : MonoBehaviour
 
             //converting the position to the gui screenposition
             Camera guiCamera = GUIManager.Instance.GUICamera;
-            Vector3 localPos = transform.position;
-            Vector3 screenPosition = Camera.main.WorldToScreenPoint(localPos);
+            Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
             // World position is mapped through screen space so the item appears at the same spot
             // under the GUI camera.
             Vector3 newPosition = guiCamera.ScreenToWorldPoint(screenPosition);
@@ -67,7 +66,7 @@ public class PickupEffect : MonoBehaviour
      
             m_initialPosition = transform.position;
             m_finalPosition = cameraPosition;
-            // Places the grown item at depth 10 in front of the GUI camera.
+            // Places the grown item at z = 10, with x and y at the GUI camera's.
             m_finalPosition.z = 10.0f;
 
             m_initialScale = transform.localScale;

@@ -35,11 +35,9 @@ public class Platform_Moving : Platform_BaseClass
     /// <returns></returns>
     public Vector3 MovementDirection()
     {
-        Vector3 direction = Vector3.zero;
         // Returns a point one unit ahead of the platform toward the current end, not a bare
         // direction.
-        direction = gObject.transform.position + (finalPosition - initialPosition).normalized;
-        return direction;
+        return gObject.transform.position + (finalPosition - initialPosition).normalized;
     }
 
     public override void Update()
